@@ -1,0 +1,6 @@
+namespace PELDEBEX.ServerCluster.Entity
+{
+    public class ClipadContactSyncExclusionBase : PELDEBEX.ServerCluster.Database.EntityDao<ClipadContactSyncExclusion>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PELDEBEX.ServerCluster.Entity
+{
+    public class ContactBase : PELDEBEX.ServerCluster.Database.EntityDao<Contact>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PELDEBEX.ServerCluster.Entity
+{
+    public class ContactSyncExclusionBase : PELDEBEX.ServerCluster.Database.EntityDao<ContactSyncExclusion>
+    {
+    }
+}

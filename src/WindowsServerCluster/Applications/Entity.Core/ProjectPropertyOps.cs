@@ -1,0 +1,18 @@
+namespace PELDEBEX.ServerCluster.Entity
+{
+    using System;
+    using Database;
+
+    public class ProjectPropertyOps
+    {
+        public static bool IsInUse(Access access, Guid propertyId)
+        {
+            var queryString = Queries.ProjectProperty.IsProjectPropertyInUseQuery;
+            var parameters = new Parameters();
+            parameters.Add("@PropertyId", propertyId);
+            var count = EntityDao.Load<int>(access, queryString, parameters, 30);
+
+            return (count > 0);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PELDEBEX.ServerCluster.Entity
+{
+    using Database;
+
+    public class ProjectSyncExclusionBase : EntityDao<ProjectSyncExclusion>
+    {
+    }
+}

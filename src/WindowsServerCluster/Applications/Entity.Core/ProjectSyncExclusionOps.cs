@@ -1,0 +1,53 @@
+namespace PELDEBEX.ServerCluster.Entity
+{
+    using System;
+    using System.Collections.Generic;
+    using Database;
+
+    public class ProjectSyncExclusionOps
+    {
+        public static IList<Common.ObjectSyncExclusion> LoadAll(Access access, Guid userId)
+        {
+            var parameters = new Parameters();
+            parameters.Add("@OwnerId", userId);
+
+            return EntityDao.LoadAll<Common.ObjectSyncExclusion>(access, Queries.ProjectSyncExclusion.ProjectSyncExclusionByUser, parameters, 120);
+        }
+
+        public static void AddProjectSyncExclusions(Access access, Guid userId, IList<Common.ObjectSyncExclusion> exclusions)
+        {
+            foreach (var exclusion in exclusions)
+            {
+                // first check if the exclusion exists
+                var parameters = new Parameters();
+                parameters.Add("@OwnerId", userId);
+                parameters.Add("@EntityId", exclusion.EntityId);
+                var existingExclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ProjectSyncExclusion.ProjectSyncExclusionById, parameters, 30);
+
+                if (existingExclusion != null)
+                {
+                    // update exclusion
+                    existingExclusion.ExcludeAdd = exclusion.ExcludeAdd;
+                    existingExclusion.ExcludeDelete = exclusion.ExcludeDelete;
+                    existingExclusion.ExcludeUpdate = exclusion.ExcludeUpdate;
+                    ProjectSyncExclusion update = existingExclusion;
+
+                    EntityDao<ProjectSyncExclusion>.Update(access, update);
+                }
+                else
+                {
+                    // insert new exclusion
+                    var insertExclusion = new ProjectSyncExclusion {UserId = userId};
+                    insertExclusion.EntityId = exclusion.EntityId;
+                    insertExclusion.ExcludeAdd = exclusion.ExcludeAdd;
+                    insertExclusion.ExcludeDelete = exclusion.ExcludeDelete;
+                    insertExclusion.ExcludeUpdate = exclusion.ExcludeUpdate;
+                    existingExclusion = insertExclusion;
+                    ProjectSyncExclusion insert = existingExclusion;
+
+                    EntityDao<ProjectSyncExclusion>.Insert(access, insert);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Object;
+
+namespace PELDEBEX.ServerCluster.Entity
+{
+    public class ProjectParticipantOps
+    {
+        public static List<ProjectParticipant> ReadProjectParticipants(Access access, Guid projectId)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("id", projectId);
+            return (List<ProjectParticipant>)EntityDao.LoadAll<ProjectParticipant>(access, Queries.ProjectParticipants.LoadByProjectId, parameters);
+        }
+
+        public static IList<ProjectParticipant> FindAllProjectParticipants(Access access, Guid userId)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("userId", userId);
+            parameters.Add("subUserId", userId);
+            return EntityDao.LoadAll<ProjectParticipant>(access, Queries.ProjectParticipants.FindAll, parameters);
+        }
+
+        public static IList<Guid> GetProjectParticipantSystemContactIds(Access access, Guid projectId)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("id", projectId);
+            return EntityDao.LoadAll<Guid>(access, Queries.ProjectParticipants.GetProjectParticipantSystemContactIds, parameters);
+        }
+
+        public static IList<Guid> GetProjectParticipantUserId(Access access, Guid projectId)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("id", projectId);
+            return EntityDao.LoadAll<Guid>(access, Queries.ProjectParticipants.GetProjectParticipantUserId, parameters);
+        }
+
+        public static void InsertParticipant(Access access, ProjectParticipant projectParticipant)
+        {
+            EntityRelationOps.Insert(access, EntityType.Project, projectParticipant.ProjectId, projectParticipant.ParticipantEntity.EntityType, projectParticipant.ParticipantEntity.Id, EntityRelationType.Participant);
+        }
+
+        public static void InsertParticipant(Access access, IList<ProjectParticipant> projectParticipants)
+        {
+            foreach (ProjectParticipant projectParticipant in projectParticipants)
+                InsertParticipant(access, projectParticipant);
+        }
+
+        public static void RemoveParticipant(Access access, ProjectParticipant projectParticipant)
+        {
+            EntityRelationOps.Delete(access, EntityType.Project, projectParticipant.ProjectId, projectParticipant.ParticipantEntity.EntityType, projectParticipant.ParticipantEntity.Id, EntityRelationType.Participant);
+        }
+
+        public static void RemoveParticipant(Access access, IList<ProjectParticipant> projectParticipants)
+        {
+            foreach (ProjectParticipant projectParticipant in projectParticipants)
+                RemoveParticipant(access, projectParticipant);
+        }
+    }
+}

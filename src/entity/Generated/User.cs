@@ -1,0 +1,10 @@
+using Utils;
+using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster;
+
+namespace PELDEBEX.ServerCluster.Entity {
+  public class UserBase : EntityDao<User> {
+  }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Common.Sync;
+using PELDEBEX.ServerCluster.Database;
+
+namespace PELDEBEX.ServerCluster.Entity
+{
+    public class CompanyHeaderOps : EntityDao<InfoFloHeader>
+    {
+        public static IList<InfoFloHeader> LoadAll(Access access, Guid userId)
+        {
+            string commandText = Queries.CompanyHeaders.LoadAllQuery;
+            Parameters parameters = new Parameters();
+            parameters.Add("@User_Id", userId);
+
+            IList<InfoFloHeader> headers = EntityDao.LoadAll<InfoFloHeader>(access, commandText, parameters);
+            return headers;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Database;
+
+namespace PELDEBEX.ServerCluster.Entity
+{
+    public class ContactSyncOutlookExclusionOps
+    {
+        public static IList<OutlookSyncExclusion> LoadAll(Access access, Guid userId)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Add("@User_Id", userId);
+
+            IList<OutlookSyncExclusion> exclusions = EntityDao.LoadAll<OutlookSyncExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadAllQuery, parameters);
+            return exclusions;
+        }
+
+        public static void AddContactSyncExclusions(Access access, Guid userId, IList<OutlookSyncExclusion> exclusions)
+        {
+            foreach (OutlookSyncExclusion exclusion in exclusions)
+            {
+                Parameters p = new Parameters();
+                p.Add("@User_Id", userId);
+                p.Add("@Entity_Id", exclusion.EntityId);
+
+                ContactSyncOutlookExclusion ex = EntityDao.Load<ContactSyncOutlookExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadQuery, p);
+                if (ex != null)
+                {
+                    ex.ExcludeAdd = exclusion.ExcludeAdd;
+                    ex.ExcludeDelete = exclusion.ExcludeDelete;
+                    ex.ExcludeUpdate = exclusion.ExcludeUpdate;
+                    EntityDao<ContactSyncOutlookExclusion>.Update(access, ex);
+                }
+                else
+                {
+                    ex = new ContactSyncOutlookExclusion { UserId = userId, EntityId = exclusion.EntityId, ExcludeAdd = exclusion.ExcludeAdd, ExcludeDelete = exclusion.ExcludeDelete, ExcludeUpdate = exclusion.ExcludeUpdate };
+                    EntityDao<ContactSyncOutlookExclusion>.Insert(access, ex);
+                }
+            }
+        }
+    }
+}
