@@ -31,7 +31,7 @@ namespace PELDEBEX.ServerCluster.Entity
                     ex.ExcludeAdd = exclusion.ExcludeAdd;
                     ex.ExcludeDelete = exclusion.ExcludeDelete;
                     ex.ExcludeUpdate = exclusion.ExcludeUpdate;
-                    ContactSyncExclusionDao.Update(access, ex);
+                    ContactSyncExclusionBase.Update(access, ex);
                 }
                 else // Add new entry
                 {
@@ -43,7 +43,7 @@ namespace PELDEBEX.ServerCluster.Entity
                                  ExcludeDelete = exclusion.ExcludeDelete,
                                  ExcludeUpdate = exclusion.ExcludeUpdate
                              };
-                    ContactSyncExclusionDao.Insert(access, ex);
+                    ContactSyncExclusionBase.Insert(access, ex);
                 }
             }
         }

@@ -32,7 +32,7 @@ namespace PELDEBEX.ServerCluster.Entity
                     ex.ExcludeAdd = exclusion.ExcludeAdd;
                     ex.ExcludeDelete = exclusion.ExcludeDelete;
                     ex.ExcludeUpdate = exclusion.ExcludeUpdate;
-                    GoogleContactSyncGoogleExclusionDao.Update(access, ex);
+                    GoogleContactSyncGoogleExclusionBase.Update(access, ex);
                 }
                 else // Add new entry
                 {
@@ -44,7 +44,7 @@ namespace PELDEBEX.ServerCluster.Entity
                                  ExcludeDelete = exclusion.ExcludeDelete,
                                  ExcludeUpdate = exclusion.ExcludeUpdate
                              };
-                    GoogleContactSyncGoogleExclusionDao.Insert(access, ex);
+                    GoogleContactSyncGoogleExclusionBase.Insert(access, ex);
                 }
             }
         }

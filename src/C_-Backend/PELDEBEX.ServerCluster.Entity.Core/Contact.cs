@@ -198,7 +198,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             if (!access.ReplicationMode)
             {
-                Guid logonId = ContextHeader.GetHeader<Guid>(ContextHeader.LogonId);
+                Guid logonId = ContextHeader.GetHeader<Guid>(RequestContext.UserId);
 
                 contact.CreatedOn = contact.ModifiedOn = DateTime.UtcNow;
                 contact.CreatedBy = contact.ModifiedBy = contact.OwnerId = logonId;
@@ -210,7 +210,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             if (!access.ReplicationMode)
             {
-                Guid logonId = ContextHeader.GetHeader<Guid>(ContextHeader.LogonId);
+                Guid logonId = ContextHeader.GetHeader<Guid>(RequestContext.UserId);
                 contact.ModifiedBy = logonId;
             }
             contact.ModifiedOn = DateTime.UtcNow;

@@ -17,7 +17,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters p = new Parameters();
             p.Add("@Id", companyId);
-            CompanyOwner company = EntityDao.Load<CompanyOwner>(access, Queries.Company.CompanyFromCompanyId, p);
+            CompanyOwner company = EntityDao.Load<CompanyOwner>(access, Queries.Company.CompanyFromCompanyIdQuery, p);
             return company;
         }
 
@@ -30,7 +30,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static IList<CompanyOwner> CompanyFromIds(Access access, IList<Guid> ids)
         {
             IList<CompanyOwner> companies =
-                EntityDao.LoadAllByIds<CompanyOwner>(access, Queries.Company.CompanyFromId, ids);
+                EntityDao.LoadAllByIds<CompanyOwner>(access, Queries.Company.CompanyFromIdsQuery, ids);
             return companies;
         }
 
@@ -43,7 +43,7 @@ namespace PELDEBEX.ServerCluster.Entity
 
 
             // Get all email addresses.
-            query = Queries.Company.LoadAllEmailAdressesByUserId;
+            query = Queries.Company.LoadAllCompanyEmailPropertyByUserId;
             IList<EmailAddressProperty> expandedEmailAddresses = EntityDao.LoadAll<EmailAddressProperty>(access, query, p);
             IDictionary<Guid, IList<PELDEBEX.ServerCluster.Property.EmailAddress>> emailAddresses =
                 new Dictionary<Guid, IList<Property.EmailAddress>>();
@@ -160,7 +160,7 @@ namespace PELDEBEX.ServerCluster.Entity
             return EntityDao.LoadAll<CompanyModificationDate>(access,
                                                             maxNumber,
                                                             Queries.Company.
-                                                                CompanyModificationDate,
+                                                                LastModifiedCompaniesFromOwnerByNumber,
                                                             p)
                           .Select(cmd => cmd.CompanyId)
                           .ToList();
@@ -204,14 +204,14 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters parameters = new Parameters();
             parameters.Add("@Id", contactId);
-            const string query = SQLQueryHelper.CompanyIdsFromContactIdQuery;
+            const string query = Queries.Company.CompanyNameFromContactIdQuery;
             string name = EntityDao.Load<string>(access, query, parameters);
             return name;
         }
         public static Guid LoadFirstCreatedCompanyId(Access access, IList<Guid> companyIds)
         {
             var companyList = EntityDao.LoadAllByIds<Guid>(access,
-                SQLQueryHelper.FirstOldestCompanyIdFromCompanyIdsQuery, companyIds);
+                Queries.Company.LoadFirstCreatedCompanyIdsQuery, companyIds);
             if (companyList.Count <= 0)
             {
                 return Guid.Empty;
@@ -224,11 +224,11 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters p = new Parameters();
             p.Add("@OwnerId", userId);
             p.Add("@CompanyName", name);
-            string query = Queries.Company.CompanyIdByNameQuery;
+            string query = Queries.Company.LoadCompanyQuery;
             Guid companyId = EntityDao.Load<Guid>(access, query, p);
             if (companyId == Guid.Empty)
             {
-                query = Queries.Company.CompanyIdByNameWithOwnerQuery;
+                query = Queries.Company.LoadSharedCompanyQuery;
                 companyId = EntityDao.Load<Guid>(access, query, p);
             }
             return companyId;
@@ -248,7 +248,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters p = new Parameters();
             p.Add("@OwnerId", userId);
             p.Add("@CompanyName", name);
-            string query = Queries.Company.CompanyIdByNameQuery;
+            string query = Queries.Company.LoadCompanyQuery;
             IList<Guid> companyIds = EntityDao.LoadAll<Guid>(access, query, p);
             return companyIds;
         }
@@ -258,7 +258,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters p = new Parameters();
             p.Add("@OwnerId", userId);
             p.Add("@Id", contactId);
-            const string query = SQLQueryHelper.CompanyIdFromContactIdAndUserIdQuery;
+            const string query = Queries.Company.LoadAllRelatedCompanies;
             IList<Guid> companyIds = EntityDao.LoadAll<Guid>(access, query, p);
             return companyIds;
         }

@@ -1515,7 +1515,9 @@ R.LeftType='Company' And IsRemoved=0
 
             public const string LoadByProjectIdAndUserIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE ProjectId = @projectId AND IsRemoved=0";
 
-            public static string LoadByClipadIdQuery = @"SELECT ProjectId FROM ClipadProjectHeader WHERE UserId = @userId AND ClipadId=@clipadId AND IsRemoved=0";
+            public static string LoadByIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE Id = @id AND IsRemoved=0";
+
+            public static string LoadByClipadIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE UserId = @userId AND ClipadId=@clipadId AND IsRemoved=0";
 
             public static string LoadByUserIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE UserId = @userId And IsRemoved=0";
             #endregion
@@ -1626,6 +1628,56 @@ R.LeftType='Company' And IsRemoved=0
                 And C.OwnerId=@userId";
 
             public const string LoadbyUserIdAndEntityId = "Select * From ProjectSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
+            #endregion
+        }
+
+        public class CategorySyncExclusions
+        {
+            #region CategorySyncExclusion
+            public const string LoadAllQuery = @"
+                Select EntityId,ExcludeAdd,ExcludeUpdate,ExcludeDelete From CategorySyncExclusion where UserId=@User_Id And IsRemoved=0
+                ";
+
+            public const string LoadQuery = "Select * From CategorySyncExclusion where UserId=@User_Id and EntityId=@Entity_Id And IsRemoved=0";
+            #endregion
+        }
+
+        public class CategorySyncOutlookExclusions
+        {
+            #region CategorySyncOutlookExclusion
+            public const string LoadAllQuery = @"
+                Select EntityId,ExcludeAdd,ExcludeUpdate,ExcludeDelete From CategorySyncOutlookExclusion where UserId=@User_Id And IsRemoved=0
+                ";
+
+            public const string LoadQuery = "Select * From CategorySyncOutlookExclusion where UserId=@User_Id and EntityId=@Entity_Id And IsRemoved=0";
+            #endregion
+        }
+
+        public class CompanyHeaders
+        {
+            #region CompanyHeader
+            public const string LoadAllQuery = @"
+                Select Id, ModifiedOn From Company where OwnerId=@User_Id And IsRemoved=0
+                Union
+                Select C.Id, C.ModifiedOn From Company C, SharedEntity S
+                where C.Id=S.EntityId And S.UserId=@User_Id And S.EntityType='Company' And S.IsRemoved=0 And C.IsRemoved=0";
+            #endregion
+        }
+
+        public class GoogleContactHeaders
+        {
+            #region GoogleContactHeader
+            public const string LoadByIdQuery = "Select * From GoogleContactHeader where UserId=@User_Id And EmailAddress=@EmailAddress And Id=@Id";
+
+            public const string LoadByGoogleIdQuery = "Select * From GoogleContactHeader where UserId=@User_Id And EmailAddress=@EmailAddress And GoogleId=@GoogleId";
+
+            public const string LoadByUserIdAndIdQuery = "Select * From GoogleContactHeader where UserId=@User_Id And Id=@Id";
+
+            public const string LoadByUserIdAndEmailAddressQuery = "Select * From GoogleContactHeader where UserId=@User_Id And EmailAddress=@EmailAddress";
+
+            public const string LoadAllByEmailAddressQuery = LoadByUserIdAndEmailAddressQuery;
+
+            public const string LoadAllEmailAddressesQuery = "Select Header_Id, EmailAddress From GoogleContactHeaderEmailAddress where UserId=@User_Id";
             #endregion
         }
 

@@ -1,4 +1,3 @@
-using Utils;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Entity;

@@ -1,5 +1,4 @@
 using System;
-using Utils;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Entity;

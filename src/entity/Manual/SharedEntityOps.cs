@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Utils;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Entity;

@@ -47,7 +47,7 @@ namespace PELDEBEX.ServerCluster.Entity {
     }
 
     public static IList<Guid> LoadAllAdminUserIds(Access access) {
-      return EntityDao.LoadAll<Guid>(access, User.LoadAllAdminUserIdsQuery, new Parameters { {Schema.Role.RoleIdColumn, Constants.AdminRoleId} }, Constants.Timeout120);
+      return EntityDao.LoadAll<Guid>(access, Queries.Role.UserIdsFromRoleIdQuery, new Parameters { {Schema.Role.RoleIdColumn, Constants.AdminRoleId} }, Constants.Timeout120);
     }
   }
 }

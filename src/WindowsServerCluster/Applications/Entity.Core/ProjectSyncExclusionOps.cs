@@ -11,7 +11,7 @@ namespace PELDEBEX.ServerCluster.Entity
             var parameters = new Parameters();
             parameters.Add("@OwnerId", userId);
 
-            return EntityDao.LoadAll<Common.ObjectSyncExclusion>(access, Queries.ProjectSyncExclusion.ProjectSyncExclusionByUser, parameters, 120);
+            return EntityDao.LoadAll<Common.ObjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadAllQuery, parameters, 120);
         }
 
         public static void AddProjectSyncExclusions(Access access, Guid userId, IList<Common.ObjectSyncExclusion> exclusions)
@@ -22,7 +22,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 var parameters = new Parameters();
                 parameters.Add("@OwnerId", userId);
                 parameters.Add("@EntityId", exclusion.EntityId);
-                var existingExclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ProjectSyncExclusion.ProjectSyncExclusionById, parameters, 30);
+                var existingExclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadbyUserIdAndEntityId, parameters, 30);
 
                 if (existingExclusion != null)
                 {

@@ -11,7 +11,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters parameters = new Parameters();
             parameters.Add("userId", userId);
-            return EntityDao.LoadAll<ClipadSyncExclusion>(access, Queries.ClipadProjectSyncClipadExclusions.LoadAll, parameters);
+            return EntityDao.LoadAll<ClipadSyncExclusion>(access, Queries.ClipadProjectSyncClipadExclusions.LoadAllQuery, parameters);
         }
 
         public static void AddClipadProjectSyncExclusions(Access access, Guid userId, IList<ClipadSyncExclusion> exclusions)
@@ -21,7 +21,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 Parameters parameters = new Parameters();
                 parameters.Add("userId", userId);
                 parameters.Add("entityId", e.EntityId);
-                ClipadProjectSyncClipadExclusion exclusion = EntityDao.Load<ClipadProjectSyncClipadExclusion>(access, Queries.ClipadProjectSyncClipadExclusions.LoadWhere, parameters);
+                ClipadProjectSyncClipadExclusion exclusion = EntityDao.Load<ClipadProjectSyncClipadExclusion>(access, Queries.ClipadProjectSyncClipadExclusions.LoadbyUserIdAndEntityId, parameters);
                 if (exclusion != null)
                 {
                     exclusion.ExcludeAdd = e.ExcludeAdd;

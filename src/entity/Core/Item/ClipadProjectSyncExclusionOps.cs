@@ -11,7 +11,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters parameters = new Parameters();
             parameters.Add("userId", userId);
-            return EntityDao.LoadAll<ObjectSyncExclusion>(access, Queries.ClipadProjectSyncExclusions.LoadAll, parameters);
+            return EntityDao.LoadAll<ObjectSyncExclusion>(access, Queries.ClipadProjectSyncExclusions.LoadAllQuery, parameters);
         }
 
         public static void AddClipadProjectSyncExclusions(Access access, Guid userId, IList<ObjectSyncExclusion> exclusions)
@@ -21,7 +21,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 Parameters parameters = new Parameters();
                 parameters.Add("userId", userId);
                 parameters.Add("entityId", e.EntityId);
-                ProjectSyncExclusion exclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ClipadProjectSyncExclusions.LoadWhere, parameters);
+                ProjectSyncExclusion exclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ClipadProjectSyncExclusions.LoadbyUserIdAndEntityId, parameters);
                 if (exclusion != null)
                 {
                     exclusion.ExcludeAdd = e.ExcludeAdd;

@@ -11,7 +11,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static ProjectShort ProjectFromProjectId(Access access, Guid projectId)
         {
             Parameters parameters = new Parameters();
-            String query = Queries.Project.LoadProject;
+            String query = Queries.Project.ProjectFromProjectIdQuery;
             parameters.Add("id", projectId);
             return EntityDao.Load<ProjectShort>(access, query, parameters);
         }
@@ -19,7 +19,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static ProjectShort ProjectFromTicketId(Access access, string ticketId)
         {
             Parameters parameters = new Parameters();
-            String query = Queries.Project.LoadProjectFromTicketId;
+            String query = Queries.Project.ProjectFromTicketIdQuery;
             parameters.Add("ticketId", ticketId);
             return EntityDao.Load<ProjectShort>(access, query, parameters);
         }
@@ -31,8 +31,8 @@ namespace PELDEBEX.ServerCluster.Entity
             parameters.Add("subUserId", userId);
 
             if (maxResult > 0)
-                return EntityDao.LoadAll<ProjectShort>(access, maxResult, Queries.ProjectParticipants.LoadAll, parameters);
-            return EntityDao.LoadAll<ProjectShort>(access, Queries.ProjectParticipants.LoadAll, parameters);
+                return EntityDao.LoadAll<ProjectShort>(access, maxResult, Queries.Project.LoadAllProjectsByUserId, parameters);
+            return EntityDao.LoadAll<ProjectShort>(access, Queries.Project.LoadAllProjectsByUserId, parameters);
         }
 
         public static IList<ProjectShort> LoadAllProjectsByUserIdByCompleted(Access access, Guid userId, Boolean showCompleted)
@@ -43,7 +43,7 @@ namespace PELDEBEX.ServerCluster.Entity
             parameters.Add("userId", userId);
             parameters.Add("subUserId", userId);
 
-            return EntityDao.LoadAll<ProjectShort>(access, Queries.ProjectParticipants.LoadAllNotCompleted, parameters);
+            return EntityDao.LoadAll<ProjectShort>(access, Queries.Project.LoadAllProjectsByUserIdNotCompleted, parameters);
         }
 
         public static IList<Guid> LoadAllRequiredDeletedProjects(Access access)
@@ -86,7 +86,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             if (access.ReplicationMode == false)
             {
-                Guid headerUserId = ContextHeader.GetHeader<Guid>(Header.UserId);
+                Guid headerUserId = ContextHeader.GetHeader<Guid>(RequestContext.UserId);
                 project.CreatedOn = project.ModifiedOn = DateTime.UtcNow;
                 project.CreatedBy = project.ModifiedBy = headerUserId;
             }
@@ -97,7 +97,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             if (access.ReplicationMode == false)
             {
-                Guid headerUserId = ContextHeader.GetHeader<Guid>(Header.UserId);
+                Guid headerUserId = ContextHeader.GetHeader<Guid>(RequestContext.UserId);
                 project.ModifiedBy = headerUserId;
             }
             project.ModifiedOn = DateTime.UtcNow;

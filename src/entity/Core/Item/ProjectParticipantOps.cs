@@ -12,7 +12,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters parameters = new Parameters();
             parameters.Add("id", projectId);
-            return (List<ProjectParticipant>)EntityDao.LoadAll<ProjectParticipant>(access, Queries.ProjectParticipants.LoadByProjectId, parameters);
+            return (List<ProjectParticipant>)EntityDao.LoadAll<ProjectParticipant>(access, Queries.ProjectParticipant.AllProjectParticipantsQuery, parameters);
         }
 
         public static IList<ProjectParticipant> FindAllProjectParticipants(Access access, Guid userId)
@@ -20,26 +20,26 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters parameters = new Parameters();
             parameters.Add("userId", userId);
             parameters.Add("subUserId", userId);
-            return EntityDao.LoadAll<ProjectParticipant>(access, Queries.ProjectParticipants.FindAll, parameters);
+            return EntityDao.LoadAll<ProjectParticipant>(access, Queries.ProjectParticipant.ProjectParticipantByUserQuery, parameters);
         }
 
         public static IList<Guid> GetProjectParticipantSystemContactIds(Access access, Guid projectId)
         {
             Parameters parameters = new Parameters();
             parameters.Add("id", projectId);
-            return EntityDao.LoadAll<Guid>(access, Queries.ProjectParticipants.GetProjectParticipantSystemContactIds, parameters);
+            return EntityDao.LoadAll<Guid>(access, Queries.ProjectParticipant.ProjectParticipantSystemContactIdQuery, parameters);
         }
 
         public static IList<Guid> GetProjectParticipantUserId(Access access, Guid projectId)
         {
             Parameters parameters = new Parameters();
             parameters.Add("id", projectId);
-            return EntityDao.LoadAll<Guid>(access, Queries.ProjectParticipants.GetProjectParticipantUserId, parameters);
+            return EntityDao.LoadAll<Guid>(access, Queries.ProjectParticipant.ProjectParticipantSystemUserIdQuery, parameters);
         }
 
         public static void InsertParticipant(Access access, ProjectParticipant projectParticipant)
         {
-            EntityRelationOps.Insert(access, EntityType.Project, projectParticipant.ProjectId, projectParticipant.ParticipantEntity.EntityType, projectParticipant.ParticipantEntity.Id, EntityRelationType.Participant);
+            EntityRelationOps.Insert(access, EntityType.Project, projectParticipant.ProjectId, projectParticipant.ParticipantEntity.EntityType, projectParticipant.ParticipantEntity.Id, EntityRelationType.Member);
         }
 
         public static void InsertParticipant(Access access, IList<ProjectParticipant> projectParticipants)
@@ -50,7 +50,7 @@ namespace PELDEBEX.ServerCluster.Entity
 
         public static void RemoveParticipant(Access access, ProjectParticipant projectParticipant)
         {
-            EntityRelationOps.Delete(access, EntityType.Project, projectParticipant.ProjectId, projectParticipant.ParticipantEntity.EntityType, projectParticipant.ParticipantEntity.Id, EntityRelationType.Participant);
+            EntityRelationOps.Delete(access, EntityType.Project, projectParticipant.ProjectId, projectParticipant.ParticipantEntity.EntityType, projectParticipant.ParticipantEntity.Id, EntityRelationType.Member);
         }
 
         public static void RemoveParticipant(Access access, IList<ProjectParticipant> projectParticipants)

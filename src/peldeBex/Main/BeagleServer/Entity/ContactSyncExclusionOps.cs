@@ -24,7 +24,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 p.Add("@User_Id", userId);
                 p.Add("@Entity_Id", exclusion.EntityId);
 
-                ContactSyncExclusion ex = EntityDao.Load<ContactSyncExclusion>(access, Queries.ContactSyncExclusions.LoadQuery, p);
+                ContactSyncExclusion ex = EntityDao.Load<ContactSyncExclusion>(access, Queries.ContactSyncExclusions.LoadbyUserIdAndEntityId, p);
                 if (ex != null)
                 {
                     ex.ExcludeAdd = exclusion.ExcludeAdd;

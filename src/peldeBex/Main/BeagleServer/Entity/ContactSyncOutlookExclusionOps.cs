@@ -24,7 +24,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 p.Add("@User_Id", userId);
                 p.Add("@Entity_Id", exclusion.EntityId);
 
-                ContactSyncOutlookExclusion ex = EntityDao.Load<ContactSyncOutlookExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadQuery, p);
+                ContactSyncOutlookExclusion ex = EntityDao.Load<ContactSyncOutlookExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadbyUserIdAndEntityId, p);
                 if (ex != null)
                 {
                     ex.ExcludeAdd = exclusion.ExcludeAdd;

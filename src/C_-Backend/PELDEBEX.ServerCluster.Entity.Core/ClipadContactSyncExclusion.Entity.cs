@@ -1,0 +1,15 @@
+using System;
+
+namespace PELDEBEX.ServerCluster.Entity
+{
+    public class ClipadContactSyncExclusion : ClipadContactSyncExclusionBase
+    {
+        public Guid Id { get; set; }
+        public Guid UserId { get; set; }
+        public Guid EntityId { get; set; }
+        public bool ExcludeAdd { get; set; }
+        public bool ExcludeDelete { get; set; }
+        public bool ExcludeUpdate { get; set; }
+        public bool IsRemoved { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PELDEBEX.ServerCluster.Object
+{
+    public enum EntityRelationType
+    {
+        Member,
+        Membership,
+        Business,
+        Link,
+        Admin
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace PELDEBEX.ServerCluster.Entity
+{
+    public class ProjectProperty : ProjectPropertyBase
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+    }
+}
