@@ -36,7 +36,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters pa = new Parameters();
             pa.Add("UserId", userId);
-            string where = $@" WHERE {nameof(ClipadContactHeader.UserId)} = :UserId";
+            string where = $@"SELECT * FROM {nameof(ClipadContactHeader)} WHERE {nameof(ClipadContactHeader.UserId)} = :UserId";
             var list = EntityDao.LoadAll<ClipadContactHeaderLong>(access, where, pa, 120);
 
             foreach (var header in list)
