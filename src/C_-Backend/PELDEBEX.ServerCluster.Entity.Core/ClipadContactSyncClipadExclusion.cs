@@ -15,7 +15,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters param = new Parameters();
             param.Add("UserId", userId);
 
-            string query = @" WHERE UserId = :UserId";
+            string query = Queries.ClipadContactSyncClipadExclusions.LoadAllQuery;
             return EntityDao.LoadAll<ClipadSyncExclusion>(access, query, param, 120);
         }
 

@@ -15,7 +15,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters param = new Parameters();
             param.Add("UserId", userId);
 
-            string query = @" WHERE UserId = :UserId";
+            string query = Queries.ClipadContactSyncExclusions.LoadAllQuery;
             return EntityDao.LoadAll<ObjectSyncExclusion>(access, query, param, 120);
         }
 
@@ -31,17 +31,17 @@ namespace PELDEBEX.ServerCluster.Entity
                 param.Add("EntityId", exclusion.EntityId);
 
                 string query = @" WHERE UserId = :UserId AND EntityId = :EntityId";
-                var syncExcl = EntityDao.Load<ContactSyncExclusion>(access, query, param);
+                var syncExcl = EntityDao.Load<ClipadContactSyncExclusion>(access, query, param);
                 if (syncExcl != null)
                 {
                     syncExcl.ExcludeAdd = exclusion.ExcludeAdd;
                     syncExcl.ExcludeDelete = exclusion.ExcludeDelete;
                     syncExcl.ExcludeUpdate = exclusion.ExcludeUpdate;
-                    ContactSyncExclusionBase.Update(access, syncExcl);
+                    ClipadContactSyncExclusionBase.Update(access, syncExcl);
                 }
                 else
                 {
-                    var e = new ContactSyncExclusion
+                    var e = new ClipadContactSyncExclusion
                     {
                         UserId = userId,
                         EntityId = exclusion.EntityId,
@@ -49,7 +49,7 @@ namespace PELDEBEX.ServerCluster.Entity
                         ExcludeDelete = exclusion.ExcludeDelete,
                         ExcludeUpdate = exclusion.ExcludeUpdate,
                     };
-                    ContactSyncExclusionBase.Insert(access, e);
+                    ClipadContactSyncExclusionBase.Insert(access, e);
                 }
             }
         }

@@ -9,7 +9,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static IList<Common.ObjectSyncExclusion> LoadAll(Access access, Guid userId)
         {
             var parameters = new Parameters();
-            parameters.Add("@OwnerId", userId);
+            parameters.Add("@userId", userId);
 
             return EntityDao.LoadAll<Common.ObjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadAllQuery, parameters, 120);
         }
@@ -20,7 +20,7 @@ namespace PELDEBEX.ServerCluster.Entity
             {
                 // first check if the exclusion exists
                 var parameters = new Parameters();
-                parameters.Add("@OwnerId", userId);
+                parameters.Add("@userId", userId);
                 parameters.Add("@EntityId", exclusion.EntityId);
                 var existingExclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadbyUserIdAndEntityId, parameters, 30);
 

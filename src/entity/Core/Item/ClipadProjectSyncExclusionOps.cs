@@ -21,17 +21,17 @@ namespace PELDEBEX.ServerCluster.Entity
                 Parameters parameters = new Parameters();
                 parameters.Add("userId", userId);
                 parameters.Add("entityId", e.EntityId);
-                ProjectSyncExclusion exclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ClipadProjectSyncExclusions.LoadbyUserIdAndEntityId, parameters);
+                ClipadProjectSyncExclusion exclusion = EntityDao.Load<ClipadProjectSyncExclusion>(access, Queries.ClipadProjectSyncExclusions.LoadbyUserIdAndEntityId, parameters);
                 if (exclusion != null)
                 {
                     exclusion.ExcludeAdd = e.ExcludeAdd;
                     exclusion.ExcludeDelete = e.ExcludeDelete;
                     exclusion.ExcludeUpdate = e.ExcludeUpdate;
-                    EntityDao<ProjectSyncExclusion>.Update(access, exclusion);
+                    EntityDao<ClipadProjectSyncExclusion>.Update(access, exclusion);
                 }
                 else
                 {
-                    exclusion = new ProjectSyncExclusion
+                    exclusion = new ClipadProjectSyncExclusion
                     {
                         UserId = userId,
                         EntityId = e.EntityId,
@@ -39,7 +39,7 @@ namespace PELDEBEX.ServerCluster.Entity
                         ExcludeDelete = e.ExcludeDelete,
                         ExcludeUpdate = e.ExcludeUpdate
                     };
-                    EntityDao<ProjectSyncExclusion>.Insert(access, exclusion);
+                    EntityDao<ClipadProjectSyncExclusion>.Insert(access, exclusion);
                 }
             }
         }

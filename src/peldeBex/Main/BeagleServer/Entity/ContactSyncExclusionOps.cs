@@ -10,7 +10,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static IList<ObjectSyncExclusion> LoadAll(Access access, Guid userId)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("@User_Id", userId);
+            parameters.Add("@userId", userId);
 
             IList<ObjectSyncExclusion> exclusions = EntityDao.LoadAll<ObjectSyncExclusion>(access, Queries.ContactSyncExclusions.LoadAllQuery, parameters);
             return exclusions;
@@ -21,8 +21,8 @@ namespace PELDEBEX.ServerCluster.Entity
             foreach (ObjectSyncExclusion exclusion in exclusions)
             {
                 Parameters p = new Parameters();
-                p.Add("@User_Id", userId);
-                p.Add("@Entity_Id", exclusion.EntityId);
+                p.Add("@userId", userId);
+                p.Add("@entityId", exclusion.EntityId);
 
                 ContactSyncExclusion ex = EntityDao.Load<ContactSyncExclusion>(access, Queries.ContactSyncExclusions.LoadbyUserIdAndEntityId, p);
                 if (ex != null)

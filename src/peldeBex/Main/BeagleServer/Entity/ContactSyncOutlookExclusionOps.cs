@@ -10,7 +10,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static IList<OutlookSyncExclusion> LoadAll(Access access, Guid userId)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("@User_Id", userId);
+            parameters.Add("@userId", userId);
 
             IList<OutlookSyncExclusion> exclusions = EntityDao.LoadAll<OutlookSyncExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadAllQuery, parameters);
             return exclusions;
@@ -21,8 +21,8 @@ namespace PELDEBEX.ServerCluster.Entity
             foreach (OutlookSyncExclusion exclusion in exclusions)
             {
                 Parameters p = new Parameters();
-                p.Add("@User_Id", userId);
-                p.Add("@Entity_Id", exclusion.EntityId);
+                p.Add("@userId", userId);
+                p.Add("@entityId", exclusion.EntityId);
 
                 ContactSyncOutlookExclusion ex = EntityDao.Load<ContactSyncOutlookExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadbyUserIdAndEntityId, p);
                 if (ex != null)
