@@ -57,6 +57,10 @@ CREATE TABLE Category (
     IndexUpdateTime datetime
 );
 
+CREATE TABLE CategoryIndex (
+    Id uniqueidentifier NOT NULL PRIMARY KEY
+);
+
 CREATE TABLE Project (
     Id uniqueidentifier NOT NULL PRIMARY KEY,
     Name nvarchar(400),

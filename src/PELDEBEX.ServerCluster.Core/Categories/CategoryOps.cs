@@ -98,7 +98,7 @@ namespace PELDEBEX.ServerCluster.Entity
             string query = Queries.Category.CategoriesFromBusinessQuery;
             Parameters p = new Parameters();
             p.Add("@EntityType", business.EntityType.ToString());
-            p.Add("@Id", business.Id);
+            p.Add("@companyId", business.Id);
             IList<Category> categories = EntityDao<Category>.LoadAll(access, query, p);
             return categories;
         }

@@ -12,7 +12,7 @@ namespace PELDEBEX.ServerCluster.Entity
             #region Category
             public static readonly string CategoriesFromBusinessQuery = @"
                 SELECT E.LeftId CompanyId, E.RightId CategoryId1, E.Rightid2 CategoryId2, 
-                        F.Id CompanyCategoryId
+                        F.*
 FROM 
 (SELECT r1.LeftId, r2.Rightid, r2.Rightid2
 FROM 
@@ -34,21 +34,26 @@ ON F.Id = E.RightId
                 ";
 
             public static readonly string LoadAllCategoriesByUserId = @"
-            ";
+                SELECT * FROM Category WHERE UserId = @OwnerId AND IsRemoved = 0";
 
             public static readonly string LoadSharedCategoriesByUserId = @"
-            ";
+                SELECT DISTINCT C.* FROM Category C, SharedEntity S
+                WHERE S.UserId = @OwnerId AND S.EntityType = 'Category' AND S.IsRemoved = 0
+                        AND SET::CategoryId.IndexOf(C.Id) > -1 AND C.IsRemoved = 0";
 
             public static readonly string LoadAllFromParentId = @"
-            ";
+                SELECT c.* FROM Category c, EntityRelation r
+                WHERE c.Id = r.RightId AND r.TYPE = 'Membership' AND r.LeftType = 'Category' 
+                        AND r.RightType = 'Category' AND r.IsRemoved = 0 AND c.IsRemoved = 0
+                        AND r.LeftId = @parentId";
             #endregion
 
             #region Index
             public static readonly string ListAllCategoriesQuery = @"       
-                SELECT Id FROM Category WHERE IsRemoved=0";
+                SELECT * FROM Category WHERE IsRemoved=0";
 
             public static readonly string ListAllRequiredIndexCategoriesQuery = @"
-                SELECT Id FROM Category WHERE IsRemoved=0 AND RequireReIndex = 1";
+                SELECT * FROM Category WHERE IsRemoved=0 AND RequireReIndex = 1";
 
             public static readonly string CategoryDirectChildrenQuery = @"
                 SELECT r.RightId AS Id 
@@ -69,17 +74,17 @@ ON F.Id = E.RightId
 
 
             public static readonly string UpdateIndexField = @"
-                UPDATE Category SET Revision = @revision, RequireReIndex = 0, IndexUpdateTime=@indexTime
+                UPDATE Category SET IndexUpdate = @IndexUpdate, RequireReIndex = 0, IndexUpdateTime=CURRENT_TIMESTAMP
                 WHERE Id = @Id";
             public static readonly string SetReIndexFlag = @"
                 UPDATE Category
-                SET RequireReIndex = 1, RequireCheckReIndex = 1, Revision = @revision
-                WHERE Id = @categoryId";
+                SET RequireReIndex = 1, RequireCheckReIndex = 1, Revision = ''
+                WHERE Id = @Id";
             public static string ListAllRequiredDeletedCategoriesQuery = @"
-                SELECT Id, CategoryId, Revision FROM CategoryIndex 
+                SELECT Id FROM CategoryIndex 
                 WHERE Id NOT IN
                 (
-                    SELECT Id FROM Category WHERE IsRemoved=0 AND RequireReIndex = 1
+                    SELECT Id FROM Category WHERE IsRemoved=0
                 ) GROUP BY Id
                 ";
 
