@@ -86,6 +86,12 @@ CREATE TABLE Project (
     IndexUpdateTime datetime
 );
 
+CREATE TABLE ProjectIndex (
+    Id uniqueidentifier,
+    ProjectId uniqueidentifier,
+    Revision nvarchar(400)
+);
+
 CREATE TABLE ProjectProperty (
     Id uniqueidentifier NOT NULL PRIMARY KEY,
     Name nvarchar(400)

@@ -2086,7 +2086,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                 ";
 
             public static string ListAllRequiredDeletedProjectQuery = @"
-                SELECT Id, ProjectId, Revision FROM ProjectIndex 
+                SELECT Id FROM ProjectIndex 
                 WHERE Id NOT IN
                 (
                     SELECT Id FROM Project WHERE IsRemoved=0 AND RequireReIndex = 1
@@ -2101,7 +2101,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
             public static readonly string IsProjectPropertyInUseQuery = @"
             
                 SELECT COUNT(*) FROM Project 
-                WHERE  IsRemoved = 0 AND PropertyName = @PropertyName
+                WHERE  IsRemoved = 0 AND PropertyId = @PropertyId
             ";
 
             #endregion
@@ -2135,7 +2135,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
 
             // All Project Participants in the give Project
             public const string AllProjectParticipantsQuery = @"
-                SELECT  Distinct  A.LeftId ProjectId, A.RightType ParticipantType, A.RightId ParticipantId, A.LeftId OwnerId
+                SELECT  Distinct  A.LeftId ProjectId, A.RightType ParticipantType, A.RightId ParticipantId, (SELECT OwnerId FROM Project WHERE Id = A.LeftId) OwnerId
                 FROM     EntityRelation A
                 WHERE    A.LeftType='Project' AND A.LeftId = @projectId AND A.Type='Member' AND A.Isremoved=0                
             ";

@@ -12,7 +12,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters parameters = new Parameters();
             String query = Queries.Project.ProjectFromProjectIdQuery;
-            parameters.Add("id", projectId);
+            parameters.Add("projectId", projectId);
             return EntityDao.Load<ProjectShort>(access, query, parameters);
         }
 
@@ -27,7 +27,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static IList<ProjectShort> LoadAllProjectsByUserId(Access access, Guid userId, int maxResult = 0)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("userId", userId);
+            parameters.Add("userId1", userId);
             parameters.Add("subUserId", userId);
 
             if (maxResult > 0)
@@ -40,7 +40,7 @@ namespace PELDEBEX.ServerCluster.Entity
             if (showCompleted == true) return LoadAllProjectsByUserId(access, userId);
 
             Parameters parameters = new Parameters();
-            parameters.Add("userId", userId);
+            parameters.Add("userId1", userId);
             parameters.Add("subUserId", userId);
 
             return EntityDao.LoadAll<ProjectShort>(access, Queries.Project.LoadAllProjectsByUserIdNotCompleted, parameters);
@@ -67,18 +67,20 @@ namespace PELDEBEX.ServerCluster.Entity
 
         public static void UpdateIndexFieldToReady(Access access, Guid id)
         {
-            String query = Queries.Project.UpdateIndexFieldToReady;
+            String query = Queries.Project.UpdateIndexField;
             Parameters parameters = new Parameters();
             parameters.Add("id", id);
+            parameters.Add("revision", DBIndexUpdateMethod.Indexed.ToString());
+            parameters.Add("indexTime", DateTime.UtcNow);
             access.ExecuteCommand(query, parameters);
         }
 
         public static void SetReIndexFlag(Access access, Guid id)
         {
-            String query = Queries.Project.UpdateIndexField;
+            String query = Queries.Project.UpdateIndexFieldToReady;
             Parameters parameters = new Parameters();
             parameters.Add("id", id);
-            parameters.Add("indexUpdate", DBIndexUpdateMethod.Auto.ToString());
+            parameters.Add("revision", DBIndexUpdateMethod.Auto.ToString());
             access.ExecuteCommand(query, parameters);
         }
 

@@ -11,29 +11,29 @@ namespace PELDEBEX.ServerCluster.Entity
         public static List<ProjectParticipant> ReadProjectParticipants(Access access, Guid projectId)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("id", projectId);
+            parameters.Add("projectId", projectId);
             return (List<ProjectParticipant>)EntityDao.LoadAll<ProjectParticipant>(access, Queries.ProjectParticipant.AllProjectParticipantsQuery, parameters);
         }
 
         public static IList<ProjectParticipant> FindAllProjectParticipants(Access access, Guid userId)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("userId", userId);
-            parameters.Add("subUserId", userId);
+            parameters.Add("userId1", userId);
+            parameters.Add("userId2", userId);
             return EntityDao.LoadAll<ProjectParticipant>(access, Queries.ProjectParticipant.ProjectParticipantByUserQuery, parameters);
         }
 
         public static IList<Guid> GetProjectParticipantSystemContactIds(Access access, Guid projectId)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("id", projectId);
+            parameters.Add("projectId", projectId);
             return EntityDao.LoadAll<Guid>(access, Queries.ProjectParticipant.ProjectParticipantSystemContactIdQuery, parameters);
         }
 
         public static IList<Guid> GetProjectParticipantUserId(Access access, Guid projectId)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("id", projectId);
+            parameters.Add("projectId", projectId);
             return EntityDao.LoadAll<Guid>(access, Queries.ProjectParticipant.ProjectParticipantSystemUserIdQuery, parameters);
         }
 
