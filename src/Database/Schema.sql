@@ -112,7 +112,7 @@ CREATE TABLE [User] (
     Id uniqueidentifier NOT NULL PRIMARY KEY,
     UserName nvarchar(400),
     Email nvarchar(400),
-    IsDisabled bit,
+    IsDisabled int,
     IsRemoved bit,
     LastLogin datetime,
     RegisterTime datetime,
@@ -123,18 +123,18 @@ CREATE TABLE [User] (
     ApiKeyExpiry datetime,
     ActivationKey nvarchar(400),
     ActivationExpiry datetime,
-    RequireDataMigration bit,
+    RequireDataMigration int,
     LockoutStatus int,
     PasswordFail int,
     LockoutExpiry datetime,
-    InitialLogin bit,
-    RequirePasswordChange bit,
-    DisableForceChangePassword bit,
-    DelayPasswordChange bit,
-    TrustedService bit,
-    AutoExpireSession bit,
-    RequireSubscription bit,
-    CloudEmailSyncOnRefreshDone bit,
+    InitialLogin int,
+    RequirePasswordChange int,
+    DisableForceChangePassword int,
+    DelayPasswordChange int,
+    TrustedService int,
+    AutoExpireSession int,
+    RequireSubscription int,
+    CloudEmailSyncOnRefreshDone int,
     CloudEmailSyncApiKey nvarchar(400),
     CloudEmailSyncApiKeyExpiry datetime,
     TimeZoneInfoId nvarchar(400),
@@ -372,4 +372,57 @@ CREATE TABLE GoogleContactHeaderEmailAddress (
     Header_Id uniqueidentifier,
     UserId uniqueidentifier,
     EmailAddress nvarchar(400)
+);
+
+CREATE TABLE UserLicense (
+    Id uniqueidentifier NOT NULL PRIMARY KEY,
+    LicenseTypeId uniqueidentifier,
+    Role nvarchar(50),
+    ExpiryDate datetime,
+    TrialDays int,
+    ProductKey nvarchar(400),
+    LanguageId nvarchar(50),
+    CreatedUserId uniqueidentifier
+);
+
+CREATE TABLE LicenseType (
+    LicenseId uniqueidentifier,
+    LicenseName nvarchar(400),
+    LicenseGroup nvarchar(50),
+    Fee int,
+    FreeTrialDays int,
+    LicenseDays int,
+    DowngradeableLicense int,
+    SyncLimit int,
+    SharingUserLimit int,
+    CommonDataLimit int,
+    PrivateContactLimit int,
+    PrivateCompanyLimit int,
+    PrivateProjectLimit int
+);
+
+CREATE TABLE LanguageLocale (
+    LanguageId nvarchar(50),
+    LocaleId nvarchar(50),
+    IsDefault bit
+);
+
+CREATE TABLE Email (
+    Id uniqueidentifier NOT NULL PRIMARY KEY,
+    Email nvarchar(400),
+    ParentId uniqueidentifier,
+    RightId uniqueidentifier,
+    IsDefault bit,
+    IsRemoved bit
+);
+
+CREATE TABLE PhoneNumber (
+    Id uniqueidentifier NOT NULL PRIMARY KEY,
+    PhoneNumber nvarchar(50)
+);
+
+CREATE TABLE Image (
+    Id uniqueidentifier NOT NULL PRIMARY KEY,
+    FilePath nvarchar(400),
+    IsDefault bit
 );

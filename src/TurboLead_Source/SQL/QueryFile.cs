@@ -1684,32 +1684,33 @@ R.LeftType='Company' And IsRemoved=0
         public class EntityBase
         {
             public static readonly string IsSystemEntity = @"
-                Select * From EntityBase WHERE Id = @Id
+                Select Count(*) From EntityRelation A Left Join EntityRelation B On B.Type='Business' And B.LeftType='Company' And B.RightType='Contact' And B.RightId=A.LeftId And B.IsRemoved=0
+                WHERE A.Type='Admin' And A.LeftType='Contact' And A.RightType='User' And A.IsRemoved=0 And (@entityType='Contact' And A.LeftId=@entityId Or @entityType='Company' And B.LeftId=@entityId)
             ";
 
-            public static readonly string InUserContactList = @"Select Id From Contact
-Where Id In({0}) And OwnerId=@userId And IsRemoved=0
+            public static readonly string InUserContactList = @"Select Count(*) From (Select Id From Contact
+Where Id In(@entityId) And OwnerId=@userId And IsRemoved=0
 Union
 Select Distinct Entityid
 From SharedEntity
-Where Entityid In ({0}) And Userid=@userId And Entitytype='Contact' And IsRemoved=0
+Where Entityid In (@entityId) And Userid=@userId And Entitytype='Contact' And IsRemoved=0
 Union
 Select Distinct RightId
 From EntityRelation
-Where Id In ({0}) And Type='Link' And   LeftType='Contact' And
-RightType='Contact' And IsRemoved=0";
+Where Id In (@entityId) And Type='Link' And   LeftType='Contact' And
+RightType='Contact' And IsRemoved=0) T";
 
-            public static string InUserCompanyList = @"Select Id From Company
-Where Id In({0}) And OwnerId=@userId And IsRemoved=0
+            public static string InUserCompanyList = @"Select Count(*) From (Select Id From Company
+Where Id In(@entityId) And OwnerId=@userId And IsRemoved=0
 Union
 Select Entityid
 From SharedEntity
-Where Entityid In ({0}) And Userid=@userId And Entitytype='Company' And IsRemoved=0
+Where Entityid In (@entityId) And Userid=@userId And Entitytype='Company' And IsRemoved=0
 Union
 Select LeftId
 FROM EntityRelation
-Where LeftId In ({0}) And Type='Business' And
-LeftType='Company' And RightType='Contact' And IsRemoved=0
+Where LeftId In (@entityId) And Type='Business' And
+LeftType='Company' And RightType='Contact' And IsRemoved=0) T
 ";
         }
 
@@ -1719,7 +1720,7 @@ LeftType='Company' And RightType='Contact' And IsRemoved=0
 RightId=@roleId And RightType='Role'
 And Type='Admin' And LeftType='User' And IsRemoved=0";
 
-            public static readonly string EmailsFromRoleIdQuery = @"SELECT E.Email FROM Email E, EntityRelation R, User U
+            public static readonly string EmailsFromRoleIdQuery = @"SELECT E.Email FROM Email E, EntityRelation R, [User] U
                 WHERE R.LeftType = 'User' AND R.RightType = 'Role' AND R.Type = 'Admin' AND
                         R.IsRemoved = 0 AND E.IsRemoved = 0 AND E.IsDefault = 1 AND U.IsRemoved = 0 AND
                         R.LeftId = E.ParentId AND U.Email = E.Email AND U.IsDisabled = 0 AND
@@ -1729,12 +1730,12 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                 SELECT COUNT(*)
                 FROM EntityRelation R
                 WHERE
-                R.LeftType = 'User' AND R.RightType = 'Role' AND R.RightId = 'Admin' AND
+                R.LeftType = 'User' AND R.RightType = 'Role' AND R.RightId = @adminRoleId AND
                 R.Type = 'Admin' AND R.IsRemoved = 0";
 
             public static readonly string UserIdsFromRoleIdQuery = @"
                 SELECT E.Id 
-                FROM EntityRelation ER, User E
+                FROM EntityRelation ER, [User] E
                 WHERE
                 ER.LeftType = 'User' AND ER.LeftId = E.Id AND ER.RightType = 'Role' AND ER.RightId = @roleId
                 AND ER.Type = 'Admin' AND ER.IsRemoved = 0
@@ -2196,7 +2197,7 @@ MAX(U.RequireDataMigration) RequireDataMigration,MAX(U.ActivationExpiry) Activat
 MAX(U.InitialLogin) InitialLogin,MAX(U.RequirePasswordChange) RequirePasswordChange,MAX(U.DisableForceChangePassword) DisableForceChangePassword,MAX(U.TrustedService) TrustedService,
 MAX(U.AutoExpireSession) AutoExpireSession,MAX(U.RequireSubscription) RequireSubscription,MAX(U.CloudEmailSyncOnRefreshDone) CloudEmailSyncOnRefreshDone,MAX(U.CloudEmailSyncApiKey) CloudEmailSyncApiKey,
 MAX(U.CloudEmailSyncApiKeyExpiry) CloudEmailSyncApiKeyExpiry,MAX(U.TimeZoneInfoId) TimeZoneInfoId,MAX(U.TimeZoneOffsetMinute) TimeZoneOffsetMinute,MAX(U.LicenseStatus) LicenseStatus,MAX(U.LastLogin) LastLogin,
-MAX(U.DelayPasswordChange) DelayPasswordChange, MAX(UL.LanguageId) LanguageId, MAX(LL.LocaleId) LocaleId, MAX(UL.ProductKey) ProductKey
+MAX(U.DelayPasswordChange) DelayPasswordChange, MAX(UL.LanguageId) LanguageId, MAX(LL.LocaleId) LocaleId, MAX(UL.ProductKey) ProductKey, MAX(UL.Role) RoleId
 FROM Email E
 INNER JOIN [User] U
 ON E.Email  = U.Email  AND E.IsDefault = 1 
@@ -2211,8 +2212,8 @@ group by U.Id";
  MAX(U.LicenseStatus) LicenseStatus,MAX(ULT.LicenseName) LicenseName,MAX(ULT.Fee) Fee,MAX(ULT.FreeTrialDays) FreeTrialDays,MAX(ULT.LicenseDays) LicenseDays,MAX(ULT.DowngradeableLicense) DowngradeableLicense,
 MAX(ULT.LicenseGroup) LicenseGroup,MAX(ULT.SyncLimit) SyncLimit,MAX(ULT.SharingUserLimit) SharingUserLimit,MAX(ULT.CommonDataLimit) CommonDataLimit,
 MAX(ULT.PrivateContactLimit) PrivateContactLimit,MAX(ULT.PrivateCompanyLimit) PrivateCompanyLimit,MAX(ULT.PrivateProjectLimit) PrivateProjectLimit, 
-MAX(UL.ExpiryDate) ExpiryDate,MAX(UL.TrialDays) TrialDays,MAX(Count(P.Id)) SyncCount, MAX([Count]) SharingCount, MAX(SystemLock) SystemLock, MAX(UL.ProductKey) ProductKey,
-MAX(UL.Role) Role,MAX(RE.RoleName) RoleName,MAX(E.Email) Email,MAX(W.PhoneNumber) PhoneNumber, MAX(UL.CreatedUserId) CreatedUserId 
+MAX(UL.ExpiryDate) ExpiryDate,MAX(UL.TrialDays) TrialDays,Count(Distinct P.Id) SyncCount, MAX([Count]) SharingCount, MAX(SystemLock) SystemLock, MAX(UL.ProductKey) ProductKey,
+MAX(UL.Role) RoleId,MAX(RE.RoleName) RoleName,MAX(E.Email) Email,MAX(W.PhoneNumber) PhoneNumber, MAX(UL.CreatedUserId) CreatedUserId 
 From  [User] U 
 Left Join UserLicense UL
 ON UL.Id = U.Id
@@ -2234,8 +2235,8 @@ Select RightId UserId, Count(RightId) SystemLock From EntityRelation
 Where RightType='User' And LeftType='User' And IsRemoved=0 Group by RightId  
 ) SL
 On SL.UserId=U.Id
-Left Join EntityRelation RE
-On  RE.LeftType='User' And RE.RightType='Role' And RE.RightId=UL.[Role] And RE.IsRemoved=0 
+Left Join Role RE
+On  RE.Id=UL.[Role]
 Left Join Email E
 On U.Email = E.Email AND E.IsDefault = 1
 Left Join PropertyRelation WP
@@ -2250,8 +2251,8 @@ GROUP BY U.Id";
  MAX(U.LicenseStatus) LicenseStatus,MAX(ULT.LicenseName) LicenseName,MAX(ULT.Fee) Fee,MAX(ULT.FreeTrialDays) FreeTrialDays,MAX(ULT.LicenseDays) LicenseDays,MAX(ULT.DowngradeableLicense) DowngradeableLicense,
 MAX(ULT.LicenseGroup) LicenseGroup,MAX(ULT.SyncLimit) SyncLimit,MAX(ULT.SharingUserLimit) SharingUserLimit,MAX(ULT.CommonDataLimit) CommonDataLimit,
 MAX(ULT.PrivateContactLimit) PrivateContactLimit,MAX(ULT.PrivateCompanyLimit) PrivateCompanyLimit,MAX(ULT.PrivateProjectLimit) PrivateProjectLimit, 
-MAX(UL.ExpiryDate) ExpiryDate,MAX(UL.TrialDays) TrialDays,MAX(Count(P.Id)) SyncCount, MAX([Count]) SharingCount, MAX(SystemLock) SystemLock, MAX(UL.ProductKey) ProductKey,
-MAX(UL.Role) Role,MAX(RE.RoleName) RoleName,MAX(E.Email) Email,MAX(W.PhoneNumber) PhoneNumber, MAX(UL.CreatedUserId) CreatedUserId 
+MAX(UL.ExpiryDate) ExpiryDate,MAX(UL.TrialDays) TrialDays,Count(Distinct P.Id) SyncCount, MAX([Count]) SharingCount, MAX(SystemLock) SystemLock, MAX(UL.ProductKey) ProductKey,
+MAX(UL.Role) RoleId,MAX(RE.RoleName) RoleName,MAX(E.Email) Email,MAX(W.PhoneNumber) PhoneNumber, MAX(UL.CreatedUserId) CreatedUserId 
 From  [User] U 
 Left Join UserLicense UL
 ON UL.Id = U.Id
@@ -2273,8 +2274,8 @@ Select RightId UserId, Count(RightId) SystemLock From EntityRelation
 Where RightType='User' And LeftType='User' And IsRemoved=0 Group by RightId  
 ) SL
 On SL.UserId=U.Id
-Left Join EntityRelation RE
-On  RE.LeftType='User' And RE.RightType='Role' And RE.RightId=UL.[Role] And RE.IsRemoved=0 
+Left Join Role RE
+On  RE.Id=UL.[Role]
 Left Join Email E
 On U.Email = E.Email AND E.IsDefault = 1
 Left Join PropertyRelation WP
@@ -2293,7 +2294,7 @@ Where Type='Admin' And RightId='00000000-0000-0000-0000-000000000000' And E.IsRe
             public static readonly string UserShortFromContactIdQuery = @"Select U.Id, MAX(U.UserName) UserName, MAX(U.IsDisabled) IsDisabled, 
 MAX(U.LastLogin) LastLogin, MAX(U.RegisterTime) RegisterTime, MAX(U.LicenseStatus) LicenseStatus,
 MAX(C.FirstName) FirstName, MAX(C.LastName) LastName, MAX(PA.FullAddress) FullAddress, MAX(EM.Email) Email, 
-MAX(PP.FilePath) FilePath, MAX(LinkER.LeftId) ContactSystemId, MAX(UL.LanguageId) LanguageId, MAX(UL.ProductKey) ProductKey
+MAX(PP.FilePath) FilePath, MAX(LinkER.LeftId) ContactSystemId, MAX(UL.LanguageId) LanguageId, MAX(UL.ProductKey) ProductKey, MAX(UL.Role) RoleId
 From [User] U 
 Left Join EntityRelation ER
 On U.Id=ER.RightId
@@ -2313,11 +2314,11 @@ Where C.Id=@contactId
 group by U.Id";
 
             public static readonly string UserShortFromUserIdQuery = @"Select Id, UserName, IsDisabled, LastLogin, 
-                    RegisterTime, LicenseStatus, Email, IsRemoved
+                    RegisterTime, LicenseStatus, Email, IsRemoved, (Select Role From UserLicense Where Id=@userId) RoleId
                 From [User]
                 Where Id=@userId AND IsDisabled = 0 AND IsRemoved = 0";
             public static readonly string UserShortFromUserIdIncludeDisabledQuery = @"Select Id, UserName, IsDisabled, LastLogin, 
-                    RegisterTime, LicenseStatus, Email, IsRemoved
+                    RegisterTime, LicenseStatus, Email, IsRemoved, (Select Role From UserLicense Where Id=@userId) RoleId
                 From [User]
                 Where Id=@userId";
             public static readonly string GetCategorySharedUsers = @"

@@ -4,12 +4,13 @@ using System.Linq;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Queries;
 using PELDEBEX.ServerCluster;
+using PELDEBEX.Utils.Common;
 
 namespace PELDEBEX.ServerCluster.Entity {
   public static class UserOps {
     public static IList<UserShort> ReadAll(Access access, Boolean includeDisabled) {
       var statement = includeDisabled ? Queries.User.LoadAllUserShortIncludeDisabledQuery : Queries.User.LoadAllUserShortExcludeDisabledQuery;
-      var users = EntityDao.LoadAll<UserShort>(access, statement, null, Constants.Timeout120);
+      var users = EntityDao.LoadAll<UserShort>(access, statement, new Parameters { { "@userId", ContextHeader.GetHeader<Guid>(RequestContext.UserId) } }, Constants.Timeout120);
       var roles = Role.LoadAll(access, Constants.Timeout120).ToDictionary(x => x.Id);
       foreach (var user in users) {
         user.Role = roles[user.RoleId];
