@@ -27,7 +27,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Access access,
             IList<Guid> ids)
         {
-            return EntityDao.LoadAllByIds<ContactOwner>(access, "SELECT OwnerId, UserId, Id ContactId FROM ", ids);
+            return EntityDao.LoadAllByIds<ContactOwner>(access, "SELECT OwnerId, UserId, Id ContactId FROM Contact WHERE Id IN ({0})", ids);
         }
 
         public static IList<ContactOwner> LoadAllContactsByUserId(
@@ -166,6 +166,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters param = new Parameters();
             param.Add("Id", id);
             param.Add("DbMode", nameof(DBIndexUpdateMethod.Full));
+            param.Add("indexTime", DateTime.UtcNow);
 
             access.ExecuteCommand(query, param);
         }

@@ -5,7 +5,7 @@ namespace PELDEBEX.ServerCluster.Object
     public class ContactModificationDate
     {
         public Guid Id { get; set; }
-        public DateTime? CreateTime { get; set; }
+        public DateTime ModifiedOn { get; set; }
 
         /// <summary>
         /// The contact's id: the Id column, under the name the callers read.

@@ -832,29 +832,28 @@ R.LeftType='Company' And IsRemoved=0
 
             public static readonly string GetSystemContactIdQuery = @"Select Top 1 A.RightId From EntityRelation A
 Left Join Contact B
-On A.RightId=B.Id
+On A.LeftId=B.Id
 Where A.Type='Admin' And A.LeftType='Contact' And A.RightType='User'
-And B.OwnerId=@userId And B.Id=@contactId
+And B.Id=@contactId
 And A.IsRemoved=0";
 
             public static readonly string LastModifiedContactIdsFromOwner = @"
-Select Distinct C.Id , C.CreateTime
+Select Distinct C.Id , C.ModifiedOn
 From Contact C, SharedEntity R
 Where C.Id=R.Entityid And R.Userid=@userId And R.Entitytype='Contact' And R.IsRemoved=0
 Union
-Select C.Id , C.CreateTime
+Select C.Id , C.ModifiedOn
 From Contact C
 Where C.OwnerId=@userId And C.IsRemoved=0
-Order By CreateTime Desc
+Order By ModifiedOn Desc
                 ";
 
 
             public static readonly string ReadContactIdFromUserIdQuery = @"
-                Select C.Id From Contact C Where OwnerId=@userId And IsRemoved=0
-                Union
-                Select RightId In
-                (Select RightId From EntityRelation Where Type='Admin' And LeftType='Contact' And RightType='User'
-                And IsRemoved=0 And LeftId In (Select Id From Contact Where OwnerId=@userId And IsRemoved=0))
+                Select C.Id From Contact C Where OwnerId=@loginUserId And IsRemoved=0
+                And Id In
+                (Select LeftId From EntityRelation Where Type='Admin' And LeftType='Contact' And RightType='User'
+                And IsRemoved=0 And RightId=@contactUserId)
             ";
 
 
@@ -863,15 +862,15 @@ Left Join Company C
 On R.LeftId=C.Id
 Left Join Contact T
 On R.RightId=T.Id
-Where R.LeftId=@companyId And R.LeftType='Company' And 
-R.RightType='Contact' And IsRemoved=0
+Where R.LeftId=@contactId And R.LeftType='Contact' And 
+R.RightType='Contact' And R.IsRemoved=0
 Union
 Select C.OwnerId UserId
 FROM EntityRelation R
-Left Join Company C
+Left Join Contact C
 On R.RightId=C.Id
-Where R.RightId=@companyId And R.RightType='Company' And 
-R.LeftType='Company' And IsRemoved=0
+Where R.RightId=@contactId And R.RightType='Contact' And 
+R.LeftType='Contact' And R.IsRemoved=0
 ";
 
             public static readonly string AllSharedContactIdsFromUser = @"
@@ -1408,13 +1407,13 @@ R.LeftType='Company' And IsRemoved=0
                 SELECT Id FROM Contact WHERE IsRemoved=0 AND RequireReIndex = 1";
 
             public static readonly string UpdateIndexField = @"
-                UPDATE Contact SET Revision = @revision, RequireReIndex = 0, IndexUpdateTime=@indexTime
+                UPDATE Contact SET Revision = @DbMode, RequireReIndex = 0, IndexUpdateTime=@indexTime
                 WHERE Id = @Id";
 
             public static readonly string SetReIndexFlag = @"
                 UPDATE Contact
-                SET RequireReIndex = 1, RequireCheckReIndex = 1, Revision = @revision
-                WHERE Id = @contactId";
+                SET RequireReIndex = 1, RequireCheckReIndex = 1, Revision = ''
+                WHERE Id = @Id";
 
             public static string ReadSystemContactByUserIdQuery = @"
                 SELECT * FROM Contact C WHERE OwnerId=@userId AND C.IsRemoved=0 AND
