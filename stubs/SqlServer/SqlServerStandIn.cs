@@ -193,7 +193,7 @@ namespace SqlServerStandIn
                     if (statement[end] == '(') depth++;
                     else if (statement[end] == ')' && --depth < 0) break;
                 }
-                statement = statement.Substring(0, top.Index) + "SELECT" + top.Groups[1].Value
+                statement = statement.Substring(0, top.Index) + "SELECT" + top.Groups[1].Value + " "
                             + statement.Substring(top.Index + top.Length, end - top.Index - top.Length).TrimEnd()
                             + " LIMIT " + top.Groups[2].Value + " " + statement.Substring(end);
             }

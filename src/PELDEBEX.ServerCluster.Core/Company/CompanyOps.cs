@@ -16,7 +16,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static CompanyOwner CompanyFromCompanyId(Access access, Guid companyId)
         {
             Parameters p = new Parameters();
-            p.Add("@Id", companyId);
+            p.Add("@companyId", companyId);
             CompanyOwner company = EntityDao.Load<CompanyOwner>(access, Queries.Company.CompanyFromCompanyIdQuery, p);
             return company;
         }
@@ -38,7 +38,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             string query = Queries.Company.LoadAllCompaniesByUserId;
             Parameters p = new Parameters();
-            p.Add("@OwnerId", userId);
+            p.Add("@userId", userId);
             IList<CompanyOwner> companyOwners = EntityDao.LoadAll<CompanyOwner>(access, query, p);
 
 
@@ -72,7 +72,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             string query = Queries.Company.GetSystemCompanyId;
             Parameters p = new Parameters();
-            p.Add("@Id", companyId);
+            p.Add("@contactId", companyId);
             Guid systemCompanyId = EntityDao.Load<Guid>(access, query, p);
             return systemCompanyId;
         }
@@ -91,7 +91,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             string query = Queries.Company.GetOwnerUserIdQuery;
             Parameters p = new Parameters();
-            p.Add("@Id", companyId);
+            p.Add("@companyId", companyId);
             Guid userId = EntityDao.Load<Guid>(access, query, p);
             return userId;
 
@@ -107,7 +107,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             string query = Queries.Company.GetRelatedUserIdQuery;
             Parameters p = new Parameters();
-            p.Add("@Id", companyId);
+            p.Add("@companyId", companyId);
             IList<Guid> ids = EntityDao.LoadAll<Guid>(access, query, p);
             return ids;
         }
@@ -139,7 +139,8 @@ namespace PELDEBEX.ServerCluster.Entity
             string query = Queries.Company.UpdateIndexField;
             Parameters p = new Parameters();
             p.Add("@Id", id);
-            p.Add("@IndexUpdate", DBIndexUpdateMethod.Indexed.ToString());
+            p.Add("@revision", DBIndexUpdateMethod.Indexed.ToString());
+            p.Add("@indexTime", DateTime.UtcNow);
             access.ExecuteCommand(query, p);
 
         }
@@ -156,7 +157,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static IList<Guid> GetLastModifiedIds(Access access, int maxNumber, PELDEBEX.ServerCluster.Object.Entity owner)
         {
             Parameters p = new Parameters();
-            p.Add("@OwnerId", owner.Id);
+            p.Add("@userId", owner.Id);
             return EntityDao.LoadAll<CompanyModificationDate>(access,
                                                             maxNumber,
                                                             Queries.Company.
@@ -203,7 +204,7 @@ namespace PELDEBEX.ServerCluster.Entity
         public static string ReadCompanyNameFromContactId(Access access, Guid contactId)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("@Id", contactId);
+            parameters.Add("@contactId", contactId);
             const string query = Queries.Company.CompanyNameFromContactIdQuery;
             string name = EntityDao.Load<string>(access, query, parameters);
             return name;
@@ -256,8 +257,8 @@ namespace PELDEBEX.ServerCluster.Entity
         public static IList<Guid> LoadAllRelatedCompanyIds(Access access, Guid userId, Guid contactId)
         {
             Parameters p = new Parameters();
-            p.Add("@OwnerId", userId);
-            p.Add("@Id", contactId);
+            p.Add("@userId", userId);
+            p.Add("@contactId", contactId);
             const string query = Queries.Company.LoadAllRelatedCompanies;
             IList<Guid> companyIds = EntityDao.LoadAll<Guid>(access, query, p);
             return companyIds;

@@ -338,14 +338,14 @@ On R.LeftId=C.Id
 Left Join Contact T
 On R.RightId=T.Id
 Where R.LeftId=@companyId And R.LeftType='Company' And 
-R.RightType='Contact' And IsRemoved=0
+R.RightType='Contact' And R.IsRemoved=0
 Union
 Select C.OwnerId UserId
 FROM EntityRelation R
 Left Join Company C
 On R.RightId=C.Id
 Where R.RightId=@companyId And R.RightType='Company' And 
-R.LeftType='Company' And IsRemoved=0
+R.LeftType='Company' And R.IsRemoved=0
 ";
 
             public static readonly string UpdateReIndexCompany = @"
@@ -371,8 +371,8 @@ R.LeftType='Company' And IsRemoved=0
 
             public static readonly string SetReIndexFlag = @"
                 UPDATE Company
-                SET RequireReIndex = 1, RequireCheckReIndex = 1, Revision = @revision
-                WHERE Id = @companyId";
+                SET RequireReIndex = 1, RequireCheckReIndex = 1, Revision = ''
+                WHERE Id = @Id";
 
             public static readonly string UpdateEmailIndexUpdateByCompanyIdQuery = @"
                 SET NOCOUNT ON;
@@ -723,13 +723,13 @@ R.LeftType='Company' And IsRemoved=0
 
             #endregion
             public const string LoadFirstCreatedCompanyIdsQuery = "Select top 1 Id From Company Where Id in({0}) order by CreatedOn";
-            public const string LoadCompanyQuery = "Select Id From Company Where Name = @name And OwnerId=@userId And IsRemoved=0 Order by CreatedOn";
+            public const string LoadCompanyQuery = "Select Id From Company Where Name = @CompanyName And OwnerId=@OwnerId And IsRemoved=0 Order by CreatedOn";
 
             public const string LoadSharedCompanyQuery = @"  
                     Select top 1 C.Id From Company C
                     Left Join SharedEntity SE
                     On C.Id = SE.EntityId
-                    Where Name = @name And SE.UserId=@userId And SE.EntityType='Company' 
+                    Where Name = @CompanyName And SE.UserId=@OwnerId And SE.EntityType='Company' 
                     And C.IsRemoved=0 And SE.IsRemoved=0 Order by CreatedOn
                 ";
 
@@ -747,7 +747,7 @@ R.LeftType='Company' And IsRemoved=0
                     Left Join SharedEntity SE On
                     C.Id = SE.EntityId
                     where ER.LeftType='Company' And ER.RightType='Contact' And ER.RightId=@contactId
-                    And ER.Type='Business' And ER.IsRemoved=0 And C.IsRemoved=0 And C.OwnerId=@userId
+                    And ER.Type='Business' And ER.IsRemoved=0 And C.IsRemoved=0
                     And SE.EntityType='Company' And SE.UserId=@userId And SE.IsRemoved=0
                 ";
         }
