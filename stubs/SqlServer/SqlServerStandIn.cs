@@ -1,7 +1,7 @@
 // Stand-in for Microsoft SQL Server, which these machines lack: a small ADO.NET provider that hands the
 // library's T-SQL on to SQLite (Microsoft.Data.Sqlite). It rewrites only the forms that SQL Server accepts
 // and SQLite does not (TOP n, SELECT ... INTO #t, #t, several statements in one batch, the set form
-// SET::Column.IndexOf(x), NEWID(), parameter names in any case) and hands uniqueidentifier, bit and
+// SET::Column.IndexOf(x), NEWID(), CONVERT(type, x), parameter names in any case) and hands uniqueidentifier, bit and
 // datetime columns back as Guid, bool and DateTime, as SqlClient does. It is not SQL Server.
 using System;
 using System.Collections;
@@ -138,9 +138,29 @@ namespace SqlServerStandIn
 
             code = Regex.Replace(code, @"SET::(\w+)\.IndexOf\(", "SETINDEXOF($1, ", RegexOptions.IgnoreCase);
             code = Regex.Replace(code, @"SET::", "", RegexOptions.IgnoreCase);
+            code = Casts(code);
 
             string text = string.Join(";\n", Statements(code).Select(Rewrite));
             return Regex.Replace(text, "\u0001(\\d+)\u0001", m => literals[int.Parse(m.Groups[1].Value)]);
+        }
+
+        /// <summary>CONVERT(type, x) becomes CAST(x AS type).</summary>
+        private static string Casts(string code)
+        {
+            Match convert;
+            while ((convert = Regex.Match(code, @"\bCONVERT\s*\(\s*(\w+(?:\s*\(\s*\d+\s*\))?)\s*,", RegexOptions.IgnoreCase)).Success)
+            {
+                int end = convert.Index + convert.Length, depth = 0;
+                for (; end < code.Length; end++)
+                {
+                    if (code[end] == '(') depth++;
+                    else if (code[end] == ')' && --depth < 0) break;
+                }
+                string value = code.Substring(convert.Index + convert.Length, end - convert.Index - convert.Length);
+                code = code.Substring(0, convert.Index) + "CAST(" + value.Trim() + " AS " + convert.Groups[1].Value + ")"
+                       + code.Substring(Math.Min(end + 1, code.Length));
+            }
+            return code;
         }
 
         /// <summary>Splits a batch where a new statement begins, with or without ';'.</summary>

@@ -2362,23 +2362,23 @@ SET::CategoryId.IndexOf(@categoryId) > -1 AND EntityType = 'Category'
                 FROM Category 
                 WHERE UserId=@userId AND IsRemoved=0
 
-SELECT * FROM  #Category 
+SELECT Id, Id EntityId, UserId, UserId SharedWith, Id CategoryId FROM  #Category 
 UNION 
-SELECT Distinct * FROM Category C 
+SELECT Distinct C.Id, C.Id EntityId, C.UserId, C.UserId SharedWith, C.Id CategoryId FROM Category C 
 WHERE C.Id 
 IN (SELECT EntityId FROM SharedEntity WHERE UserId=@userId AND EntityType='Category' AND IsRemoved=0) 
 AND C.Id NOT IN ( SELECT Id FROM #Category )
 And C.IsRemoved=0
 UNION
-SELECT Distinct Cat.* FROM EntityRelation 
+SELECT Distinct Cat.Id, Cat.Id EntityId, Cat.UserId, Cat.UserId SharedWith, Cat.Id CategoryId FROM EntityRelation 
 LEFT JOIN Category CAT
 ON EntityRelation.LeftId=CAT.Id
 where EntityRelation.LeftId IN (SELECT Id FROM #Category) 
 UNION
-SELECT * FROM Category WHERE UserId = @userId AND IsRemoved =0 AND
+SELECT Id, Id EntityId, UserId, UserId SharedWith, Id CategoryId FROM Category WHERE UserId = @userId AND IsRemoved =0 AND
 (Name = 'Contacts' OR NAME='Companies')
 UNION
-SELECT * FROM Category WHERE Id IN ( SELECT EntityId FROM SharedEntity WHERE UserId = @userId AND IsRemoved = 0 AND EntityType = 'Category'
+SELECT Id, Id EntityId, UserId, UserId SharedWith, Id CategoryId FROM Category WHERE Id IN ( SELECT EntityId FROM SharedEntity WHERE UserId = @userId AND IsRemoved = 0 AND EntityType = 'Category'
 AND SET::CategoryId.IndexOf(CONVERT(NVARCHAR(100),Id)) > -1)
 DROP TABLE #Category";
 
@@ -2391,7 +2391,7 @@ DROP TABLE #Category";
                 Join 
                 (
                     Select CategoryId From #Shared Intersect
-                    (Select Id from Category Where UserId = @userId And IsRemoved = 0 And Name IN ('Contacts','Companies'))
+                    Select Id from Category Where UserId = @userId And IsRemoved = 0 And Name IN ('Contacts','Companies')
                 ) B 
                 ON a.SET::CategoryId = B.CategoryId
                 UNION
@@ -2400,11 +2400,11 @@ DROP TABLE #Category";
                 Where 
                 (EntityId = @userId AND IsRemoved=0) 
                 UNION
-                SELECT Distinct NEWID() Id , [ContactId] EntityId ,[UserId], [UserId] SharedWith, C.Id SET::CategoryId
+                SELECT Distinct NEWID() Id , CO.Id EntityId ,CO.OwnerId UserId, CO.OwnerId SharedWith, C.Id SET::CategoryId
                 FROM [Contact] CO 
                 LEFT JOIN [EntityRelation] ER ON (ER.LeftId = CO.ID OR ER.RightId = CO.ID) AND ER.IsRemoved = 0
-                LEFT JOIN Category C ON C.Id = @categoryId
-                Where [ContactId] IN 
+                LEFT JOIN Category C ON C.UserId = @userId AND C.Name = 'Contacts' AND C.IsRemoved = 0
+                Where CO.Id IN 
                 (
                     Select Co.Id From Contact CO, EntityRelation ER where Co.Id=Er.RightId 
                     And Er.IsRemoved=0 And Co.IsRemoved=0 And Er.LeftType='Contact' 
@@ -2455,7 +2455,7 @@ DROP TABLE #Category";
                                             On C.Id=ER.LeftId Where Er.IsRemoved=0 And Er.Type='Business' And Er.LeftType='Contact'
                                             And Er.RightType='Company' And Co.IsRemoved=0 And C.IsRemoved=0
                     And ER.RightId=CO.Id
-                    And C.LeftId In(Select LeftId From EntityRelation Where IsRemoved=0 And Type='Business' And LeftType='Company' And RightType='Contact'
+                    And C.Id In(Select LeftId From EntityRelation Where IsRemoved=0 And Type='Business' And LeftType='Company' And RightType='Contact'
                                                     And RightId In(SELECT Rightid
                     FROM EntityRelation
                     Where Type='Business' And LeftType='Contact' And RightType='Company' 
@@ -2476,7 +2476,7 @@ DROP TABLE #Category";
                     WHERE  PR.IsRemoved = 0 AND PR.LeftType = 'Contact'               
                     AND PR.RightType='EmailAddress' AND S.IsRemoved=0
                 )
-";
+DROP TABLE #Shared";
 
             public static readonly string LoadAllCompaniesShareToOtherUsers = @"SELECT Distinct NEWID() Id, EntityId, UserId, SharedWith,  SET::CategoryId CategoryId INTO #Shared
                     FROM SharedEntity 
@@ -2487,7 +2487,7 @@ DROP TABLE #Category";
                     Join 
                     (
                     Select CategoryId From #Shared Intersect
-                    (Select Id from Category Where UserId = @userId And IsRemoved = 0 And Name IN ('Contacts','Companies'))
+                    Select Id from Category Where UserId = @userId And IsRemoved = 0 And Name IN ('Contacts','Companies')
                     ) B ON a.SET::CategoryId = B.CategoryId
                     UNION
                     Select Distinct NEWID() Id , EntityId, UserId, SharedWith,  CategoryId SET::CategoryId 
@@ -2498,8 +2498,8 @@ DROP TABLE #Category";
                     SELECT Distinct NEWID() Id, CO.Id, CO.OwnerId, CO.OwnerId, C.Id SET::CategoryId
                     FROM [Company] CO
                     LEFT JOIN EntityRelation ER ON (ER.LeftId = CO.Id OR ER.RightId = CO.Id) AND ER.IsRemoved = 0
-                    LEFT JOIN Category C ON C.Id = @categoryId
-                    Where [CompanyId] In (Select LeftId From EntityRelation Where IsRemoved=0 And Type='Business' 
+                    LEFT JOIN Category C ON C.UserId = @userId AND C.Name = 'Companies' AND C.IsRemoved = 0
+                    Where CO.Id In (Select LeftId From EntityRelation Where IsRemoved=0 And Type='Business' 
                     And LeftType='Company' And RightType='Contact'
                     And RightId In(SELECT Rightid
                     FROM EntityRelation
@@ -2510,17 +2510,17 @@ DROP TABLE #Category";
                     Select Distinct NEWID() Id, CO.Id, CO.OwnerId, CO.OwnerId, C.Id SET::CategoryId
                                         FROM [Company] CO 
                                         LEFT JOIN [EntityRelation] ER ON (ER.LeftId = CO.ID OR ER.RightId = CO.ID) AND ER.IsRemoved = 0
-                    LEFT JOIN Category C ON C.Id = @categoryId
-                    Where CO.Owneridd=@userId
+                    LEFT JOIN Category C ON C.UserId = @userId AND C.Name = 'Companies' AND C.IsRemoved = 0
+                    Where CO.OwnerId=@userId
                     UNION
-                    SELECT PR.RightId FROM PropertyRelation PR
+                    SELECT Distinct NEWID() Id, PR.RightId, S.UserId, S.SharedWith, S.CategoryId FROM PropertyRelation PR
                     INNER JOIN Company Co
                     ON PR.LeftId = Co.Id
                     INNER JOIN SharedEntity S 
                     ON S.EntityId=PR.LeftId And S.UserId=@userId           
                     WHERE  PR.IsRemoved = 0 AND PR.LeftType = 'Company'               
                     AND PR.RightType='EmailAddress' AND S.IsRemoved=0
-            ";
+            DROP TABLE #Shared";
 
             public static string LoadAllProjectsShareToOtherUsers = @"SELECT Distinct NEWID() Id , EntityId, UserId, SharedWith,  CategoryId SET::CategoryId 
                     INTO #Shared FROM [SharedEntity]
@@ -2529,9 +2529,9 @@ DROP TABLE #Category";
                         Select Id From Category Where IsRemoved=0 And Name = 'Projects'
                     )
 
-                    SELECT Distinct NEWID() Id , EntityId, UserId, SharedWith, SET::CategoryId
+                    SELECT Distinct NEWID() Id , EntityId, S.UserId, SharedWith, SET::CategoryId
                     FROM [SharedEntity] S
-                    LEFT JOIN Category C ON S.EntityType = 'Category' AND S.EntityId = C.Id
+                    LEFT JOIN Category C ON SET::CategoryId.IndexOf(CONVERT(NVARCHAR(100),C.Id)) > -1
                     WHERE S.UserId=@userId AND S.EntityType='Project' And S.IsRemoved=0 AND C.Name IN ('All Projects')
                     UNION
                     SELECT Distinct NEWID() Id , EntityId, UserId, SharedWith, a.SET::CategoryId 
@@ -2539,7 +2539,7 @@ DROP TABLE #Category";
                     Join 
                     (
                     Select CategoryId From #Shared Intersect
-                    (Select Id from Category Where UserId = @userId And IsRemoved = 0 And Name IN ('Projects','All Projects'))
+                    Select Id from Category Where UserId = @userId And IsRemoved = 0 And Name IN ('Projects','All Projects')
                     ) b                ON a.SET::CategoryId = b.CategoryId
                     UNION
                     Select Distinct NEWID() Id , EntityId, UserId, SharedWith, SET::CategoryId
@@ -2547,11 +2547,11 @@ DROP TABLE #Category";
                     Where 
                     (EntityId = @userId AND IsRemoved=0) 
                     UNION
-                    SELECT Distinct NEWID() Id, [ProjectId], J.OwnerId UserId, J.OwnerId SharedWith, C.Id SET::CategoryId
+                    SELECT Distinct NEWID() Id, J.Id, J.OwnerId UserId, J.OwnerId SharedWith, C.Id SET::CategoryId
                     FROM [Project] J
                     LEFT JOIN [EntityRelation] ER ON (ER.LeftId = J.ID OR ER.RightId = J.ID) AND ER.IsRemoved = 0
-                    LEFT JOIN Category C ON C.Id = @categoryId
-                    Where [ProjectId] IN 
+                    LEFT JOIN Category C ON C.UserId = @userId AND C.Name = 'Projects' AND C.IsRemoved = 0
+                    Where J.Id IN 
                     (
                         Select LeftId From EntityRelation Where IsRemoved=0 And Type='Member' 
                         And Righttype='Contact' And RightId In
@@ -2600,7 +2600,7 @@ DROP TABLE #Category";
                         On C.Id=ER.LeftId Where Er.IsRemoved=0 And Er.Type='Business' And Er.LeftType='Contact'
                         And Er.RightType='Company' And Co.IsRemoved=0 And C.IsRemoved=0
                         And ER.RightId=CO.Id
-                        And C.LeftId In
+                        And C.Id In
                         (Select LeftId From EntityRelation Where IsRemoved=0 And Type='Business' And LeftType='Company' And RightType='Contact'
                         And RightId In(SELECT Rightid
                         FROM EntityRelation
@@ -2617,10 +2617,10 @@ DROP TABLE #Category";
                         Select Distinct NEWID() Id, J.Id, J.OwnerId, J.OwnerId, C.Id SET::CategoryId
                         FROM [Project] J
                         LEFT JOIN [EntityRelation] ER ON (ER.LeftId = J.ID OR ER.RightId = J.ID) AND ER.IsRemoved = 0
-                        LEFT JOIN Category C ON C.Id = @categoryId
-                        Where j.Owneridd=@userId
+                        LEFT JOIN Category C ON C.UserId = @userId AND C.Name = 'Projects' AND C.IsRemoved = 0
+                        Where j.OwnerId=@userId
                     UNION
-                        SELECT PR.RightId FROM PropertyRelation PR
+                        SELECT Distinct NEWID() Id, PR.RightId, S.UserId, S.SharedWith, S.CategoryId FROM PropertyRelation PR
                         INNER JOIN Project J
                         ON PR.LeftId = J.Id
                         INNER JOIN SharedEntity S 
@@ -2630,7 +2630,7 @@ DROP TABLE #Category";
                     DROP TABLE #Shared
                     ";
 
-            public static string RemoveSharedEntity = @"UPDATE SharedEntity SET IsRemoved = @IsRemoved, Timestamp = '1/1/2014' WHERE EntityId = @EntityId And UserId=@UserId";
+            public static string RemoveSharedEntity = @"UPDATE SharedEntity SET IsRemoved = 1, Timestamp = '1/1/2014' WHERE EntityId = @EntityId And EntityType = @EntityType And SET::CategoryId.IndexOf(@CategoryId) > -1";
         }
     }
 }
