@@ -12,7 +12,6 @@ CREATE TABLE Contact (
     CreatedBy uniqueidentifier,
     ModifiedOn datetime,
     ModifiedBy uniqueidentifier,
-    CreateTime datetime,
     RequireReIndex bit,
     RequireCheckReIndex bit,
     Revision nvarchar(400),
@@ -77,7 +76,6 @@ CREATE TABLE Project (
     AllowEditAll bit,
     AllowItemPanels bit,
     PropertyId uniqueidentifier,
-    PropertyName nvarchar(400),
     IsDisabled bit,
     IsRemoved bit,
     Timestamp datetime,
@@ -97,8 +95,7 @@ CREATE TABLE ProjectIndex (
 );
 
 CREATE TABLE ProjectProperty (
-    Id uniqueidentifier NOT NULL PRIMARY KEY,
-    Name nvarchar(400)
+    Id uniqueidentifier NOT NULL PRIMARY KEY
 );
 
 CREATE TABLE SharedEntity (

@@ -31,5 +31,18 @@ namespace PELDEBEX.ServerCluster.Tests
             Assert.Null(Contact.Read(access, id));
             Assert.Single(Contact.LoadAll(access));
         }
+
+        [Fact]
+        public void PlaceholdersScalarsAndMissingRows()
+        {
+            ContactBase.Insert(access, new Contact { FirstName = "00:00", LastName = "Clock", OwnerId = userId });
+            Parameters p = new Parameters { { "@Last", "Clock" } };
+
+            Assert.Equal("00:00", EntityDao.Load<string>(access, "SELECT FirstName FROM Contact WHERE LastName = :last AND FirstName = '00:00'", p));
+            Assert.Equal(userId, EntityDao.Load<Guid>(access, "SELECT OwnerId FROM Contact WHERE LastName = @Last", p));
+            Assert.Equal(Guid.Empty, EntityDao.Load<Guid>(access, "SELECT OwnerId FROM Contact WHERE LastName = 'None'", null));
+            Assert.Equal(1, EntityDao.Load<int>(access, "SELECT COUNT(*) FROM Contact", null));
+            Assert.Throws<InvalidOperationException>(() => Access.NewAccess("no such cluster"));
+        }
     }
 }

@@ -151,9 +151,9 @@ namespace PELDEBEX.ServerCluster.Tests
         [Fact]
         public void ProjectPropertyIsInUse()
         {
-            Guid used = ProjectProperty.Insert(access, new ProjectProperty { Name = "Budget" });
-            Guid unused = ProjectProperty.Insert(access, new ProjectProperty { Name = "Region" });
-            ProjectOps.Insert(access, new Project { Name = "Alpha", OwnerId = userId, PropertyId = used, PropertyName = "Budget" });
+            Guid used = ProjectProperty.Insert(access, new ProjectProperty());
+            Guid unused = ProjectProperty.Insert(access, new ProjectProperty());
+            ProjectOps.Insert(access, new Project { Name = "Alpha", OwnerId = userId, PropertyId = used });
 
             Assert.True(ProjectPropertyOps.IsInUse(access, used));
             Assert.False(ProjectPropertyOps.IsInUse(access, unused));

@@ -15,7 +15,6 @@ namespace PELDEBEX.ServerCluster.Entity
         public Guid CreatedBy { get; set; }
         public DateTime ModifiedOn { get; set; }
         public Guid ModifiedBy { get; set; }
-        public DateTime? CreateTime { get; set; }
         public bool RequireReIndex { get; set; }
         public bool RequireCheckReIndex { get; set; }
         public string Revision { get; set; }

@@ -19,7 +19,6 @@ namespace PELDEBEX.ServerCluster.Entity
         public bool AllowEditAll { get; set; }
         public bool AllowItemPanels { get; set; }
         public Guid? PropertyId { get; set; }
-        public string PropertyName { get; set; }
         public bool IsDisabled { get; set; }
         public bool IsRemoved { get; set; }
         public DateTime? Timestamp { get; set; }

@@ -5,6 +5,5 @@ namespace PELDEBEX.ServerCluster.Entity
     public class ProjectProperty : ProjectPropertyBase
     {
         public Guid Id { get; set; }
-        public string Name { get; set; }
     }
 }
