@@ -12,8 +12,6 @@ namespace PELDEBEX.ServerCluster.Tests
 {
     public class CompanyTests : TestDatabase
     {
-        private readonly Guid otherUserId = Guid.NewGuid();
-
         private Guid NewCompany(string name, Guid ownerId, DateTime? modifiedOn = null)
         {
             DateTime on = modifiedOn ?? DateTime.UtcNow;

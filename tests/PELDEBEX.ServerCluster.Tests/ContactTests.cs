@@ -10,8 +10,6 @@ namespace PELDEBEX.ServerCluster.Tests
 {
     public class ContactTests : TestDatabase
     {
-        private readonly Guid otherUserId = Guid.NewGuid();
-
         private Guid Insert(string firstName, Guid listUserId)
         {
             return ContactOps.Insert(access, new Contact { FirstName = firstName, LastName = "Test", UserId = listUserId });

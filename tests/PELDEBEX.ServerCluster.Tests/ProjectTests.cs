@@ -11,8 +11,6 @@ namespace PELDEBEX.ServerCluster.Tests
 {
     public class ProjectTests : TestDatabase
     {
-        private readonly Guid otherUserId = Guid.NewGuid();
-
         private Guid NewProject(string name, Guid ownerId, int percentComplete = 0, Guid? typeId = null, string ticketId = null)
         {
             return ProjectOps.Insert(access, new Project { Name = name, OwnerId = ownerId, PercentComplete = percentComplete, TypeId = typeId, TicketId = ticketId, AllowEditAll = true, Timestamp = DateTime.UtcNow });

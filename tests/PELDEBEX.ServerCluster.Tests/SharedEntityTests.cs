@@ -10,7 +10,6 @@ namespace PELDEBEX.ServerCluster.Tests
 {
     public class SharedEntityTests : TestDatabase
     {
-        private readonly Guid other = Guid.NewGuid();
         private Guid root;
 
         private Guid NewCategory(string name, Guid owner)
@@ -24,7 +23,7 @@ namespace PELDEBEX.ServerCluster.Tests
         {
             SharedEntityOps.SaveOrUpdate(access, new SharedEntity
             {
-                CategoryId = categoryId, EntityType = type, EntityId = entityId, UserId = sharer, SharedWith = other
+                CategoryId = categoryId, EntityType = type, EntityId = entityId, UserId = sharer, SharedWith = otherUserId
             });
         }
 
@@ -49,11 +48,11 @@ namespace PELDEBEX.ServerCluster.Tests
             Share(EntityType.Contact, bob, friends, userId);
 
             SharedEntity one = SharedEntityOps.Load(access, friends, EntityType.Contact, ada, userId);
-            Assert.Equal(other, one.SharedWith);
+            Assert.Equal(otherUserId, one.SharedWith);
             Assert.Equal(friends, one.CategoryId);
             Assert.Single(SharedEntityOps.LoadAllByEntityAndUserId(access, EntityType.Contact, ada, userId));
             Assert.Equal(Sorted(ada, bob), Ids(SharedEntityOps.LoadAllByUserId(access, userId)));
-            Assert.Empty(SharedEntityOps.LoadAllByUserId(access, other));
+            Assert.Empty(SharedEntityOps.LoadAllByUserId(access, otherUserId));
         }
 
         [Fact]
@@ -62,11 +61,11 @@ namespace PELDEBEX.ServerCluster.Tests
             Guid friends = NewCategory("Friends", userId);
             Guid work = NewCategory("Work", userId);
             Share(EntityType.Category, friends, friends, userId);
-            Share(EntityType.Category, friends, friends, other);
+            Share(EntityType.Category, friends, friends, otherUserId);
             Share(EntityType.Category, work, work, userId);
 
             IList<SharedEntity> shares = SharedEntityOps.LoadAllByCategoryId(access, friends);
-            Assert.Equal(Sorted(userId, other), shares.Select(s => s.UserId).OrderBy(id => id).ToArray());
+            Assert.Equal(Sorted(userId, otherUserId), shares.Select(s => s.UserId).OrderBy(id => id).ToArray());
             Assert.All(shares, s => Assert.Equal(friends, s.EntityId));
             Assert.Equal(new[] { friends }, Ids(SharedEntityOps.LoadAllByCategoryIdAndUserId(access, friends, userId)));
             Assert.Equal(new[] { work }, Ids(SharedEntityOps.LoadAllByCategoryIdAndUserId(access, work, userId)));
@@ -79,8 +78,8 @@ namespace PELDEBEX.ServerCluster.Tests
             Guid companies = NewCategory("Companies", userId);
             Guid projects = NewCategory("Projects", userId);
             Guid allProjects = NewCategory("All Projects", userId);
-            Guid theirs = NewCategory("Theirs", other);
-            NewCategory("Not shared", other);
+            Guid theirs = NewCategory("Theirs", otherUserId);
+            NewCategory("Not shared", otherUserId);
             Share(EntityType.Category, contacts, contacts, userId);
             Share(EntityType.Category, projects, projects, userId);
             Share(EntityType.Category, theirs, theirs, userId);
@@ -106,7 +105,7 @@ namespace PELDEBEX.ServerCluster.Tests
 
             Guid mine = ProjectOps.Insert(access, new Project { Name = "Mine", OwnerId = userId });
             Guid alsoMine = ProjectOps.Insert(access, new Project { Name = "Also mine", OwnerId = userId });
-            Guid theirProject = ProjectOps.Insert(access, new Project { Name = "Theirs", OwnerId = other });
+            Guid theirProject = ProjectOps.Insert(access, new Project { Name = "Theirs", OwnerId = otherUserId });
             Share(EntityType.Project, theirProject, allProjects, userId);
             Assert.Equal(Sorted(projects, mine, alsoMine, theirProject), Ids(SharedEntityOps.LoadAllProjectsShareToOtherUsers(access, userId)));
             Assert.Empty(SharedEntityOps.LoadAllProjectsShareToOtherUsers(access, Guid.NewGuid()));

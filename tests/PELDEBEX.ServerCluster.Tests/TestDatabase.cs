@@ -13,6 +13,7 @@ namespace PELDEBEX.ServerCluster.Tests
     {
         protected readonly Access access;
         protected readonly Guid userId = Guid.NewGuid();
+        protected readonly Guid otherUserId = Guid.NewGuid();
 
         static TestDatabase()
         {
