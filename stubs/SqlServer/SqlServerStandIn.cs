@@ -150,17 +150,24 @@ namespace SqlServerStandIn
             Match convert;
             while ((convert = Regex.Match(code, @"\bCONVERT\s*\(\s*(\w+(?:\s*\(\s*\d+\s*\))?)\s*,", RegexOptions.IgnoreCase)).Success)
             {
-                int end = convert.Index + convert.Length, depth = 0;
-                for (; end < code.Length; end++)
-                {
-                    if (code[end] == '(') depth++;
-                    else if (code[end] == ')' && --depth < 0) break;
-                }
+                int end = ScopeEnd(code, convert.Index + convert.Length);
                 string value = code.Substring(convert.Index + convert.Length, end - convert.Index - convert.Length);
                 code = code.Substring(0, convert.Index) + "CAST(" + value.Trim() + " AS " + convert.Groups[1].Value + ")"
                        + code.Substring(Math.Min(end + 1, code.Length));
             }
             return code;
+        }
+
+        /// <summary>Where the parenthesis around a position closes, or the end of the text.</summary>
+        private static int ScopeEnd(string text, int from)
+        {
+            int end = from, depth = 0;
+            for (; end < text.Length; end++)
+            {
+                if (text[end] == '(') depth++;
+                else if (text[end] == ')' && --depth < 0) break;
+            }
+            return end;
         }
 
         /// <summary>Splits a batch where a new statement begins, with or without ';'.</summary>
@@ -207,12 +214,7 @@ namespace SqlServerStandIn
             Match top;
             while ((top = Regex.Match(statement, @"\bSELECT(\s+DISTINCT)?\s+TOP\s*\(?\s*(\d+)\s*\)?", RegexOptions.IgnoreCase)).Success)
             {
-                int end = top.Index + top.Length, depth = 0;
-                for (; end < statement.Length; end++)
-                {
-                    if (statement[end] == '(') depth++;
-                    else if (statement[end] == ')' && --depth < 0) break;
-                }
+                int end = ScopeEnd(statement, top.Index + top.Length);
                 statement = statement.Substring(0, top.Index) + "SELECT" + top.Groups[1].Value + " "
                             + statement.Substring(top.Index + top.Length, end - top.Index - top.Length).TrimEnd()
                             + " LIMIT " + top.Groups[2].Value + " " + statement.Substring(end);
