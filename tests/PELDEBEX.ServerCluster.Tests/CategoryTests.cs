@@ -66,6 +66,10 @@ namespace PELDEBEX.ServerCluster.Tests
             Guid companyId = Guid.NewGuid();
             EntityRelationOps.Insert(access, EntityType.Company, companyId, EntityType.Category, a, EntityRelationType.Business);
             EntityRelationOps.Insert(access, EntityType.Company, companyId, EntityType.Category, b, EntityRelationType.Business);
+            Category gone = Category.Read(access, Add(root, "Gone"));
+            gone.IsRemoved = true;
+            Category.Update(access, gone);
+            EntityRelationOps.Insert(access, EntityType.Company, companyId, EntityType.Category, gone.Id, EntityRelationType.Business);
 
             Assert.Equal(new[] { "A", "B" }, Names(CategoryOps.LoadAllCategoriesByUserId(access, userId)));
             Assert.Equal(new[] { "C", "D" }, Names(CategoryOps.LoadSharedCategoriesByUserId(access, userId)));

@@ -104,6 +104,7 @@ namespace PELDEBEX.ServerCluster.Tests
             Project project = Project.Read(access, removed);
             project.IsRemoved = true;
             ProjectOps.Update(access, project);
+            ProjectOps.UpdateIndexFieldToReady(access, second);
             Assert.Equal(new[] { removed }, ProjectOps.LoadAllRequiredDeletedProjects(access));
         }
 

@@ -117,9 +117,10 @@ namespace PELDEBEX.ServerCluster.Tests
                 Ref(EntityType.Company, Company.Insert(access, new Company { Name = "Acme" })),
                 Ref(EntityType.Project, Project.Insert(access, new Project { Name = "Engine" })),
                 Ref(EntityType.File, Category.Insert(access, new Category { Name = "Notes" })),
+                Ref(EntityType.Category, Category.Insert(access, new Category { Name = "Ideas" })),
                 Ref(EntityType.User, ada)
             };
-            Assert.Equal(new[] { "Ada Lovelace", "Acme", "Engine", "Notes", "ada" }, entities.Select(e => EntityOps.GetEntityName(access, e)));
+            Assert.Equal(new[] { "Ada Lovelace", "Acme", "Engine", "Notes", "Ideas", "ada" }, entities.Select(e => EntityOps.GetEntityName(access, e)));
         }
 
         [Fact]

@@ -23,7 +23,7 @@ on r1.RightId = r2.RightId
 WHERE r1.LeftType = 'Company' AND r1.RightType = 'Category' AND r1.IsRemoved =0 AND r1.Type = 'Business' 
 AND r2.LeftType = 'Category' AND r2.Type = 'Membership' AND r2.IsRemoved =0
 AND r1.LeftId = @companyId) E
-left join
+join
 (Select C.* From Category C, EntityRelation E
 Where E.LefTType='Company' And E.RightType='Category' And E.IsRemoved=0 And E.TYpe='Business'
 And C.IsRemoved=0 And C.Id = E.RightId And
@@ -2094,7 +2094,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                 SELECT Id FROM ProjectIndex 
                 WHERE Id NOT IN
                 (
-                    SELECT Id FROM Project WHERE IsRemoved=0 AND RequireReIndex = 1
+                    SELECT Id FROM Project WHERE IsRemoved=0
                 ) GROUP BY Id
                 ";
         }
