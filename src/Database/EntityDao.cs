@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using System.Data.Common;
 using System.Globalization;
 using System.Linq;
@@ -113,6 +114,20 @@ namespace PELDEBEX.ServerCluster.Database
 
         private static PropertyInfo IdProperty => typeof(T).GetProperty("Id");
 
+        /// <summary>
+        /// The columns that name one row: the properties marked [Key], or Id where none is marked.
+        /// </summary>
+        private static List<PropertyInfo> Keys
+        {
+            get
+            {
+                List<PropertyInfo> keys = EntityDao.Columns(typeof(T)).Where(c => c.IsDefined(typeof(KeyAttribute))).ToList();
+                return keys.Count > 0 ? keys : new List<PropertyInfo> { IdProperty };
+            }
+        }
+
+        private static string KeyCondition => string.Join(" AND ", Keys.Select(k => $"[{k.Name}] = @{k.Name}"));
+
         public static T Read(Access access, Guid id)
         {
             return Load(access, "WHERE Id = @Id", new Parameters { { "Id", id } });
@@ -150,13 +165,13 @@ namespace PELDEBEX.ServerCluster.Database
         public static void Update(Access access, T entity)
         {
             List<PropertyInfo> columns = EntityDao.Columns(typeof(T)).ToList();
-            string set = string.Join(", ", columns.Where(c => c.Name != "Id").Select(c => $"[{c.Name}] = @{c.Name}"));
-            access.ExecuteCommand($"UPDATE {Table} SET {set} WHERE Id = @Id", ValuesOf(entity, columns));
+            string set = string.Join(", ", columns.Except(Keys).Select(c => $"[{c.Name}] = @{c.Name}"));
+            access.ExecuteCommand($"UPDATE {Table} SET {set} WHERE {KeyCondition}", ValuesOf(entity, columns));
         }
 
         public static void Delete(Access access, T entity)
         {
-            access.ExecuteCommand($"DELETE FROM {Table} WHERE Id = @Id", new Parameters { { "Id", IdProperty.GetValue(entity) } });
+            access.ExecuteCommand($"DELETE FROM {Table} WHERE {KeyCondition}", ValuesOf(entity, Keys));
         }
 
         private static Parameters ValuesOf(T entity, IEnumerable<PropertyInfo> columns)

@@ -161,28 +161,31 @@ CREATE TABLE EntityRelation (
 );
 
 CREATE TABLE ClipadContactHeader (
-    Id uniqueidentifier NOT NULL PRIMARY KEY,
-    UserId uniqueidentifier,
+    Id uniqueidentifier NOT NULL,
+    UserId uniqueidentifier NOT NULL,
     ClipadId nvarchar(400),
-    LastSync datetime
+    LastSync datetime,
+    PRIMARY KEY (Id, UserId)
 );
 
 CREATE TABLE ClipadProjectHeader (
-    Id uniqueidentifier NOT NULL PRIMARY KEY,
+    Id uniqueidentifier NOT NULL,
     ProjectId uniqueidentifier,
-    UserId uniqueidentifier,
+    UserId uniqueidentifier NOT NULL,
     ClipadId nvarchar(400),
     LastSync datetime,
-    IsRemoved bit
+    IsRemoved bit,
+    PRIMARY KEY (Id, UserId)
 );
 
 CREATE TABLE GoogleContactHeader (
-    Id uniqueidentifier NOT NULL PRIMARY KEY,
-    UserId uniqueidentifier,
-    EmailAddress nvarchar(400),
+    Id uniqueidentifier NOT NULL,
+    UserId uniqueidentifier NOT NULL,
+    EmailAddress nvarchar(400) NOT NULL,
     GoogleId nvarchar(400),
     LastSync datetime,
-    IsDeleted bit
+    IsDeleted bit,
+    PRIMARY KEY (Id, UserId, EmailAddress)
 );
 
 CREATE TABLE ContactSyncExclusion (

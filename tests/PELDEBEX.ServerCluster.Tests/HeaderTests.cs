@@ -46,16 +46,19 @@ namespace PELDEBEX.ServerCluster.Tests
         {
             Guid otherUser = Guid.NewGuid(), contact = Guid.NewGuid();
             ClipadContactHeaderOps.SaveOrUpdate(access, new ClipadContactHeaderLong { Id = contact, UserId = otherUser, ClipadId = "c1", LastSync = Synced });
+            ClipadContactHeaderOps.SaveOrUpdate(access, new ClipadContactHeaderLong { Id = contact, UserId = userId, ClipadId = "mine", LastSync = Synced });
 
-            Assert.Empty(ClipadContactHeaderOps.LoadAll(access, userId));
-            Assert.Null(ClipadContactHeaderOps.Load(access, new ClipadContactHeaderLong { Id = contact, UserId = userId }));
+            Assert.Equal("mine", ClipadContactHeaderOps.Load(access, new ClipadContactHeaderLong { Id = contact, UserId = userId }).ClipadId);
             Assert.Equal(Guid.Empty, ClipadContactHeaderOps.LoadContactId(access, userId, "c1"));
-            Assert.Null(ClipadContactHeaderOps.LoadClipadContactId(access, userId, contact));
+            Assert.Equal("mine", ClipadContactHeaderOps.LoadClipadContactId(access, userId, contact));
             ClipadContactHeaderOps.ResetLastSync(access, userId);
             ClipadContactHeaderOps.Delete(access, new ClipadContactHeaderLong { UserId = userId, ClipadId = "c1" });
+            ClipadContactHeaderOps.Delete(access, new ClipadContactHeaderLong { UserId = userId, Id = contact });
             ClipadContactHeaderOps.Delete(access, new ClipadContactHeaderLong { UserId = otherUser });
 
+            Assert.Empty(ClipadContactHeaderOps.LoadAll(access, userId));
             ClipadContactHeaderLong kept = Assert.Single(ClipadContactHeaderOps.LoadAll(access, otherUser));
+            Assert.Equal("c1", kept.ClipadId);
             Assert.Equal(Synced, kept.LastSync);
         }
 
@@ -67,7 +70,8 @@ namespace PELDEBEX.ServerCluster.Tests
             ClipadProjectHeaderOps.SaveOrUpdate(access, new ClipadProjectHeaderLong { Id = first, UserId = userId, ClipadId = "p1b", LastSync = Synced });
             ClipadProjectHeaderOps.SaveOrUpdate(access, new ClipadProjectHeaderLong { Id = second, UserId = userId, ClipadId = "p2", LastSync = Synced });
             ClipadProjectHeaderOps.SaveOrUpdate(access, new ClipadProjectHeaderLong { Id = third, UserId = userId, ClipadId = "p3", LastSync = Synced });
-            ClipadProjectHeaderOps.SaveOrUpdate(access, new ClipadProjectHeaderLong { Id = Guid.NewGuid(), UserId = Guid.NewGuid(), ClipadId = "p2", LastSync = Synced });
+            ClipadProjectHeaderOps.SaveOrUpdate(access, new ClipadProjectHeaderLong { Id = first, UserId = otherUserId, ClipadId = "p2", LastSync = Synced });
+            ClipadProjectHeaderOps.SaveOrUpdate(access, new ClipadProjectHeaderLong { Id = third, UserId = otherUserId, ClipadId = "p3", LastSync = Synced });
 
             ClipadProjectHeaderLong loaded = ClipadProjectHeaderOps.Load(access, new ClipadProjectHeaderLong { Id = first, UserId = userId });
             Assert.Equal("p1b", loaded.ClipadId);
@@ -92,12 +96,12 @@ namespace PELDEBEX.ServerCluster.Tests
         public void GoogleContactHeaders()
         {
             const string account = "me@gmail.com", otherAccount = "work@gmail.com";
-            Guid first = Guid.NewGuid(), second = Guid.NewGuid(), third = Guid.NewGuid(), elsewhere = Guid.NewGuid();
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid(), third = Guid.NewGuid();
             GoogleContactHeaderOps.SaveOrUpdate(access, new GoogleContactHeaderLong { Id = first, UserId = userId, EmailAddress = account, GoogleId = "g1", LastSync = Synced });
             GoogleContactHeaderOps.SaveOrUpdate(access, new GoogleContactHeaderLong { Id = first, UserId = userId, EmailAddress = account, GoogleId = "g1b", LastSync = Synced });
             GoogleContactHeaderOps.SaveOrUpdate(access, new GoogleContactHeaderLong { Id = second, UserId = userId, EmailAddress = account, GoogleId = "g2", LastSync = Synced });
             GoogleContactHeaderOps.SaveOrUpdate(access, new GoogleContactHeaderLong { Id = third, UserId = userId, EmailAddress = account, GoogleId = "g3", LastSync = Synced });
-            GoogleContactHeaderOps.SaveOrUpdate(access, new GoogleContactHeaderLong { Id = elsewhere, UserId = userId, EmailAddress = otherAccount, GoogleId = "g2", LastSync = Synced });
+            GoogleContactHeaderOps.SaveOrUpdate(access, new GoogleContactHeaderLong { Id = second, UserId = userId, EmailAddress = otherAccount, GoogleId = "g2", LastSync = Synced });
             foreach (var (header, email) in new[] { (first, "ada@example.com"), (first, "ada@work.com"), (second, "alan@example.com") })
                 access.ExecuteCommand("INSERT INTO GoogleContactHeaderEmailAddress (Header_Id, UserId, EmailAddress) VALUES (@h, @u, @e)",
                     new Database.Parameters { { "h", header }, { "u", userId }, { "e", email } });

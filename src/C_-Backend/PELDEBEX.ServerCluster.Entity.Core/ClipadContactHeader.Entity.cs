@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using PELDEBEX.ServerCluster.Object.Utils;
 
 namespace PELDEBEX.ServerCluster.Entity
@@ -8,7 +9,9 @@ namespace PELDEBEX.ServerCluster.Entity
     /// </summary>
     public class ClipadContactHeader : ClipadContactHeaderBase
     {
+        [Key]
         public Guid Id { get; set; }
+        [Key]
         public Guid UserId { get; set; }
         public string ClipadId { get; set; }
         public DateTime LastSync { get; set; }

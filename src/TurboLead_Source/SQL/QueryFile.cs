@@ -1519,7 +1519,7 @@ R.LeftType='Contact' And R.IsRemoved=0
 
             public const string LoadByProjectIdAndUserIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE ProjectId = @projectId AND IsRemoved=0";
 
-            public static string LoadByIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE Id = @id AND IsRemoved=0";
+            public static string LoadByIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE UserId = @userId AND Id = @id AND IsRemoved=0";
 
             public static string LoadByClipadIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE UserId = @userId AND ClipadId=@clipadId AND IsRemoved=0";
 

@@ -64,8 +64,8 @@ namespace PELDEBEX.ServerCluster.Entity
         public static void MarkAsDeleted(Access access, ClipadProjectHeaderLong projectHeader)
         {
             Parameters parameters = new Parameters();
-            parameters.Add("id", projectHeader.Id);
-            IList<ClipadProjectHeader> projectHeaders = EntityDao<ClipadProjectHeader>.LoadAll(access, Queries.ClipadProjectHeaders.LoadByIdQuery, parameters);
+            parameters.Add("projectId", projectHeader.Id);
+            IList<ClipadProjectHeader> projectHeaders = EntityDao<ClipadProjectHeader>.LoadAll(access, Queries.ClipadProjectHeaders.LoadByProjectIdAndUserIdQuery, parameters);
             foreach (ClipadProjectHeader ph in projectHeaders)
             {
                 EntityDao<ClipadProjectHeader>.Delete(access, ph);

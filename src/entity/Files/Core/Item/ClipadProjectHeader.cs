@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using PELDEBEX.ServerCluster.Object;
 
 namespace PELDEBEX.ServerCluster.Entity
@@ -8,8 +9,10 @@ namespace PELDEBEX.ServerCluster.Entity
     /// </summary>
     public class ClipadProjectHeader : ClipadProjectHeaderBase
     {
+        [Key]
         public Guid Id { get; set; }
         public Guid ProjectId { get; set; }
+        [Key]
         public Guid UserId { get; set; }
         public string ClipadId { get; set; }
         public DateTime LastSync { get; set; }

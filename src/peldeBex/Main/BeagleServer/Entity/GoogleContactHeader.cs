@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using PELDEBEX.ServerCluster.Common;
 
 namespace PELDEBEX.ServerCluster.Entity
@@ -8,8 +9,11 @@ namespace PELDEBEX.ServerCluster.Entity
     /// </summary>
     public class GoogleContactHeader : GoogleContactHeaderBase
     {
+        [Key]
         public Guid Id { get; set; }
+        [Key]
         public Guid UserId { get; set; }
+        [Key]
         public string EmailAddress { get; set; }
         public string GoogleId { get; set; }
         public DateTime LastSync { get; set; }
