@@ -37,7 +37,15 @@ namespace PELDEBEX.ServerCluster.Database
             }
             DbConnection connection = DbProviderFactories.GetFactory(setting.Key).CreateConnection();
             connection.ConnectionString = setting.Value;
-            connection.Open();
+            try
+            {
+                connection.Open();
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
+            }
             return new Access(connection);
         }
 

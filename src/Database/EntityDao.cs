@@ -41,6 +41,8 @@ namespace PELDEBEX.ServerCluster.Database
         /// </summary>
         public static IList<T> LoadAllByIds<T>(Access access, string sql, IList<Guid> ids)
         {
+            if (ids.Count == 0)
+                return new List<T>();
             string list = string.Join(", ", ids.Select(id => $"'{id}'"));
             return LoadAll<T>(access, string.Format(sql, list), null);
         }
@@ -96,7 +98,7 @@ namespace PELDEBEX.ServerCluster.Database
             if (target.IsEnum)
                 return value is string name ? Enum.Parse(target, name, true) : Enum.ToObject(target, value);
             if (target == typeof(bool) && value is string flag)
-                return flag == "1" || bool.Parse(flag);
+                return flag == "1" || flag != "0" && bool.Parse(flag);
             if (target == typeof(DateTime) && value is string date)
                 return DateTime.Parse(date, CultureInfo.InvariantCulture);
             if (target == typeof(string))

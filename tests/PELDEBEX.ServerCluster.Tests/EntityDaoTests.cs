@@ -42,6 +42,7 @@ namespace PELDEBEX.ServerCluster.Tests
             Assert.Equal(userId, EntityDao.Load<Guid>(access, "SELECT OwnerId FROM Contact WHERE LastName = @Last", p));
             Assert.Equal(Guid.Empty, EntityDao.Load<Guid>(access, "SELECT OwnerId FROM Contact WHERE LastName = 'None'", null));
             Assert.Equal(1, EntityDao.Load<int>(access, "SELECT COUNT(*) FROM Contact", null));
+            Assert.False(EntityDao.Load<bool>(access, "SELECT '0'", null));
             Assert.Throws<InvalidOperationException>(() => Access.NewAccess("no such cluster"));
         }
     }

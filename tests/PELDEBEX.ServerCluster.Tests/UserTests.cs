@@ -121,6 +121,7 @@ namespace PELDEBEX.ServerCluster.Tests
                 Ref(EntityType.User, ada)
             };
             Assert.Equal(new[] { "Ada Lovelace", "Acme", "Engine", "Notes", "Ideas", "ada" }, entities.Select(e => EntityOps.GetEntityName(access, e)));
+            Assert.Null(EntityOps.GetEntityName(access, Ref(EntityType.User, Guid.NewGuid())));
         }
 
         [Fact]
@@ -148,12 +149,15 @@ namespace PELDEBEX.ServerCluster.Tests
             Guid own = ContactBase.Insert(access, new Contact { FirstName = "Own", OwnerId = userId });
             Guid shared = ContactBase.Insert(access, new Contact { FirstName = "Shared", OwnerId = someone });
             Guid foreign = ContactBase.Insert(access, new Contact { FirstName = "Foreign", OwnerId = someone });
+            Guid linked = ContactBase.Insert(access, new Contact { FirstName = "Linked", OwnerId = someone });
             Guid company = Company.Insert(access, new Company { Name = "Own", OwnerId = userId });
             Guid foreignCompany = Company.Insert(access, new Company { Name = "Foreign", OwnerId = someone });
             SharedEntity.Insert(access, new SharedEntity { EntityType = EntityType.Contact, EntityId = shared, UserId = userId });
+            EntityRelationOps.Insert(access, EntityType.Contact, own, EntityType.Contact, linked, EntityRelationType.Link);
 
             Assert.True(EntityOps.InUserContactList(access, userId, Ref(EntityType.Contact, own)));
             Assert.True(EntityOps.InUserContactList(access, userId, Ref(EntityType.Contact, shared)));
+            Assert.True(EntityOps.InUserContactList(access, userId, Ref(EntityType.Contact, linked)));
             Assert.False(EntityOps.InUserContactList(access, userId, Ref(EntityType.Contact, foreign)));
             Assert.True(EntityOps.InUserContactList(access, userId, Ref(EntityType.Company, company)));
             Assert.False(EntityOps.InUserContactList(access, userId, Ref(EntityType.Company, foreignCompany)));

@@ -1268,7 +1268,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                                                                                         WHERE 
                                                                                                 r.LeftType = 'Contact' AND r.RightType = 'Category'
                                                                                                 AND r.IsRemoved = 0 
-                                                                                                AND r.RightId = @categoryId))
+                                                                                                AND r.RightId = @categoryId AND r.LeftId=C.Id))
                                 OR D.EntityId IN (SELECT RightId 
                                                                         FROM EntityRelation 
                                                                         WHERE IsRemoved=0 AND Type = 'Link' AND
@@ -1278,7 +1278,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                                                                                         WHERE 
                                                                                                 r.LeftType = 'Contact' AND r.RightType = 'Category'
                                                                                                 AND r.IsRemoved = 0 
-                                                                                                AND r.RightId = @categoryId))
+                                                                                                AND r.RightId = @categoryId AND r.LeftId=C.Id))
                                 OR (ER.LeftId IN (Select C.Id 
                                     FROM Contact C, EntityRelation r
                                         WHERE 
@@ -1470,7 +1470,7 @@ R.LeftType='Contact' And R.IsRemoved=0
 
             public const string LoadByClipadContactIdAndUserIdQuery = @"SELECT ContactId FROM ClipadContactHeader WHERE ClipadId = @clipadId AND UserId=@userId AND IsRemoved=0";
 
-            public const string LoadByContactIdAndUserIdQuery = @"SELECT * FROM ClipadContactHeader WHERE ContactId = @contactId AND IsRemoved=0";
+            public const string LoadByContactIdAndUserIdQuery = @"SELECT * FROM ClipadContactHeader WHERE ContactId = @contactId AND UserId = @userId AND IsRemoved=0";
 
             public const string LoadByClipadIdQuery = @"SELECT ContactId FROM ClipadContactHeader WHERE UserId = @userId AND ClipadId=@clipadId AND IsRemoved=0";
 
@@ -1517,7 +1517,7 @@ R.LeftType='Contact' And R.IsRemoved=0
 
             public const string ExistsQuery = @"SELECT COUNT(*) FROM ClipadProjectHeader WHERE UserId=@userId AND ProjectId=@projectId";
 
-            public const string LoadByProjectIdAndUserIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE ProjectId = @projectId AND IsRemoved=0";
+            public const string LoadByProjectIdAndUserIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE ProjectId = @projectId AND UserId = @userId AND IsRemoved=0";
 
             public static string LoadByIdQuery = @"SELECT * FROM ClipadProjectHeader WHERE UserId = @userId AND Id = @id AND IsRemoved=0";
 
@@ -1701,7 +1701,7 @@ Where Entityid In (@entityId) And Userid=@userId And Entitytype='Contact' And Is
 Union
 Select Distinct RightId
 From EntityRelation
-Where Id In (@entityId) And Type='Link' And   LeftType='Contact' And
+Where RightId In (@entityId) And Type='Link' And   LeftType='Contact' And
 RightType='Contact' And IsRemoved=0) T";
 
             public static string InUserCompanyList = @"Select Count(*) From (Select Id From Company
@@ -2302,6 +2302,7 @@ MAX(PP.FilePath) FilePath, MAX(LinkER.LeftId) ContactSystemId, MAX(UL.LanguageId
 From [User] U 
 Left Join EntityRelation ER
 On U.Id=ER.RightId
+AND ER.Type='Admin' And ER.LeftType='Contact' And ER.RightType='User' And ER.IsRemoved=0
 Left Join Contact C
 On ER.LeftId=C.Id
 LEFT JOIN PropertyRelation P ON P.LeftId=C.Id AND P.LeftType = 'Contact' AND P.RightType = 'EmailAddress' AND P.IsRemoved=0
@@ -2313,7 +2314,6 @@ LEFT JOIN Image PP ON PP.Id = PI.RightId AND PP.IsDefault = 0
 LEFT JOIN UserLicense UL ON U.Id = UL.Id      
 LEFT JOIN EntityRelation LinkER ON LinkER.RightId=C.Id AND LinkER.IsRemoved=0
                 AND LinkER.LeftType='Contact' And LinkER.RightType='Contact'
-AND ER.Type='Admin' And ER.LeftType='Contact' And ER.RightType='User' And ER.IsRemoved=0
 Where C.Id=@contactId
 group by U.Id";
 

@@ -65,7 +65,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters parameters = new Parameters();
             parameters.Add("projectId", projectHeader.Id);
-            IList<ClipadProjectHeader> projectHeaders = EntityDao<ClipadProjectHeader>.LoadAll(access, Queries.ClipadProjectHeaders.LoadByProjectIdAndUserIdQuery, parameters);
+            IList<ClipadProjectHeader> projectHeaders = EntityDao<ClipadProjectHeader>.LoadAll(access, " WHERE ProjectId = :projectId", parameters);
             foreach (ClipadProjectHeader ph in projectHeaders)
             {
                 EntityDao<ClipadProjectHeader>.Delete(access, ph);

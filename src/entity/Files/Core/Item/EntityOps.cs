@@ -10,12 +10,12 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             switch (entity.EntityType)
             {
-                case EntityType.Contact: return EntityDao<Contact>.Read(access, entity.Id).ToString();
-                case EntityType.Company: return EntityDao<Company>.Read(access, entity.Id).Name;
-                case EntityType.Project: return EntityDao<Project>.Read(access, entity.Id).Name;
+                case EntityType.Contact: return EntityDao<Contact>.Read(access, entity.Id)?.ToString();
+                case EntityType.Company: return EntityDao<Company>.Read(access, entity.Id)?.Name;
+                case EntityType.Project: return EntityDao<Project>.Read(access, entity.Id)?.Name;
                 case EntityType.Category:
-                case EntityType.File: return EntityDao<Category>.Read(access, entity.Id).Name;
-                case EntityType.User: return UserOps.UserFromUserId(access, entity.Id, true).ToString();
+                case EntityType.File: return EntityDao<Category>.Read(access, entity.Id)?.Name;
+                case EntityType.User: return UserOps.UserFromUserId(access, entity.Id, true)?.ToString();
             }
             return null;
         }
