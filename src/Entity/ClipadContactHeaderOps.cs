@@ -36,8 +36,8 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters pa = new Parameters();
             pa.Add("UserId", userId);
-            string where = $@"SELECT * FROM {nameof(ClipadContactHeader)} WHERE {nameof(ClipadContactHeader.UserId)} = :UserId";
-            var list = EntityDao.LoadAll<ClipadContactHeaderLong>(access, where, pa, 120);
+            string sql = $@"SELECT * FROM {nameof(ClipadContactHeader)} WHERE {nameof(ClipadContactHeader.UserId)} = :UserId";
+            var list = EntityDao.LoadAll<ClipadContactHeaderLong>(access, sql, pa, 120);
 
             foreach (var header in list)
                 header.UserId = userId;
@@ -111,12 +111,12 @@ namespace PELDEBEX.ServerCluster.Entity
             pa.Add("UserId", contactHeader.UserId);
             pa.Add("Id", contactHeader.Id);
 
-            ClipadContactHeader chLong = EntityDao<ClipadContactHeader>.Load(
+            ClipadContactHeader header = EntityDao<ClipadContactHeader>.Load(
                                             access,
                                             @"Where UserId = :UserId AND Id = :Id",
                                             pa);
-            if (chLong != null)
-                return new ClipadContactHeaderLong(chLong);
+            if (header != null)
+                return new ClipadContactHeaderLong(header);
 
             return null;
         }

@@ -21,7 +21,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 Parameters parameters = new Parameters();
                 parameters.Add("userId", userId);
                 parameters.Add("entityId", e.EntityId);
-                ClipadProjectSyncClipadExclusion exclusion = EntityDao.Load<ClipadProjectSyncClipadExclusion>(access, Queries.ClipadProjectSyncClipadExclusions.LoadbyUserIdAndEntityId, parameters);
+                ClipadProjectSyncClipadExclusion exclusion = EntityDao.Load<ClipadProjectSyncClipadExclusion>(access, Queries.ClipadProjectSyncClipadExclusions.LoadByUserIdAndEntityId, parameters);
                 if (exclusion != null)
                 {
                     exclusion.ExcludeAdd = e.ExcludeAdd;

@@ -21,7 +21,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 Parameters parameters = new Parameters();
                 parameters.Add("userId", userId);
                 parameters.Add("entityId", e.EntityId);
-                ClipadProjectSyncExclusion exclusion = EntityDao.Load<ClipadProjectSyncExclusion>(access, Queries.ClipadProjectSyncExclusions.LoadbyUserIdAndEntityId, parameters);
+                ClipadProjectSyncExclusion exclusion = EntityDao.Load<ClipadProjectSyncExclusion>(access, Queries.ClipadProjectSyncExclusions.LoadByUserIdAndEntityId, parameters);
                 if (exclusion != null)
                 {
                     exclusion.ExcludeAdd = e.ExcludeAdd;

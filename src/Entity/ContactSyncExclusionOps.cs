@@ -24,7 +24,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 p.Add("@userId", userId);
                 p.Add("@entityId", exclusion.EntityId);
 
-                ContactSyncExclusion ex = EntityDao.Load<ContactSyncExclusion>(access, Queries.ContactSyncExclusions.LoadbyUserIdAndEntityId, p);
+                ContactSyncExclusion ex = EntityDao.Load<ContactSyncExclusion>(access, Queries.ContactSyncExclusions.LoadByUserIdAndEntityId, p);
                 if (ex != null)
                 {
                     ex.ExcludeAdd = exclusion.ExcludeAdd;

@@ -24,7 +24,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 p.Add("@userId", userId);
                 p.Add("@entityId", exclusion.EntityId);
 
-                ContactSyncOutlookExclusion ex = EntityDao.Load<ContactSyncOutlookExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadbyUserIdAndEntityId, p);
+                ContactSyncOutlookExclusion ex = EntityDao.Load<ContactSyncOutlookExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadByUserIdAndEntityId, p);
                 if (ex != null)
                 {
                     ex.ExcludeAdd = exclusion.ExcludeAdd;

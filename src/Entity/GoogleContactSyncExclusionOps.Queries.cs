@@ -4,6 +4,6 @@ namespace PELDEBEX.ServerCluster.Entity
     {
         private const string ExclusionsQuery = Queries.ContactSyncExclusions.LoadAllQuery;
 
-        private const string ExclusionQuery = Queries.ContactSyncExclusions.LoadbyUserIdAndEntityId;
+        private const string ExclusionQuery = Queries.ContactSyncExclusions.LoadByUserIdAndEntityId;
     }
 }

@@ -20,8 +20,8 @@ namespace PELDEBEX.ServerCluster.Entity
             var autoItemTypes = EntityDao.LoadAll<ProjectAutoItemToType>(access, query, new Parameters());
             var metaTypesLookup = autoItemTypes.ToLookup(q => q.AutoItemId);
 
-            var categoriy = EntityDao<ProjectCategory>.LoadAll(access);
-            var projectCategoriesLookup = categoriy.Select(q => new MetaType { Id = q.Id, Name = q.CategoryName }).ToDictionary(q => q.Id);
+            var categories = EntityDao<ProjectCategory>.LoadAll(access);
+            var projectCategoriesLookup = categories.Select(q => new MetaType { Id = q.Id, Name = q.CategoryName }).ToDictionary(q => q.Id);
 
             foreach (var autoItem in autoItems)
             {
@@ -50,16 +50,16 @@ namespace PELDEBEX.ServerCluster.Entity
             var projectAutoItemToTypes = EntityDao.LoadAll<ProjectAutoItemToType>(access, AutoItemTypesByAutoItemQuery, p);
 
             // Inserts new autoitem types 
-            var freshIds = projectAutoItem.MetaTypes.Where(m => projectAutoItemToTypes.All(p1 => p1.TypeId != m.Id)).ToList();
-            foreach (var metaType in freshIds)
+            var freshTypes = projectAutoItem.MetaTypes.Where(m => projectAutoItemToTypes.All(p1 => p1.TypeId != m.Id)).ToList();
+            foreach (var metaType in freshTypes)
             {
                 ProjectAutoItemToType obj = new ProjectAutoItemToType { AutoItemId = projectAutoItem.Id, TypeId = metaType.Id };
                 ProjectAutoItemToTypeDao.Insert(access, obj);
             }
 
             // Removes unused 
-            var removableIds = projectAutoItemToTypes.Where(p1 => projectAutoItem.MetaTypes.All(m => m.Id != p1.TypeId)).ToList();
-            foreach (var metaType in removableIds)
+            var removableTypes = projectAutoItemToTypes.Where(p1 => projectAutoItem.MetaTypes.All(m => m.Id != p1.TypeId)).ToList();
+            foreach (var metaType in removableTypes)
             {
                 metaType.IsRemoved = true;
                 ProjectAutoItemToTypeDao.Update(access, metaType);

@@ -77,7 +77,7 @@ namespace PELDEBEX.ServerCluster.Entity
 
         public static void SetReIndexFlag(Access access, Guid id)
         {
-            String query = Queries.Project.UpdateIndexFieldToReady;
+            String query = Queries.Project.SetReIndexFlag;
             Parameters parameters = new Parameters();
             parameters.Add("id", id);
             parameters.Add("revision", DBIndexUpdateMethod.Auto.ToString());

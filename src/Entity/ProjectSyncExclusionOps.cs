@@ -22,7 +22,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 var parameters = new Parameters();
                 parameters.Add("@userId", userId);
                 parameters.Add("@EntityId", exclusion.EntityId);
-                var existingExclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadbyUserIdAndEntityId, parameters, 30);
+                var existingExclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadByUserIdAndEntityId, parameters, 30);
 
                 if (existingExclusion != null)
                 {

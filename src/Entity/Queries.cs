@@ -11,10 +11,10 @@ namespace PELDEBEX.ServerCluster.Entity
 
             #region Category
             public static readonly string CategoriesFromBusinessQuery = @"
-                SELECT E.LeftId CompanyId, E.RightId CategoryId1, E.Rightid2 CategoryId2, 
+                SELECT E.LeftId CompanyId, E.RightId CategoryId1, E.RightId2 CategoryId2, 
                         F.*
 FROM 
-(SELECT r1.LeftId, r2.Rightid, r2.Rightid2
+(SELECT r1.LeftId, r2.RightId, r2.RightId2
 FROM 
 EntityRelation r1
 left join 
@@ -25,7 +25,7 @@ AND r2.LeftType = 'Category' AND r2.Type = 'Membership' AND r2.IsRemoved =0
 AND r1.LeftId = @companyId) E
 join
 (Select C.* From Category C, EntityRelation E
-Where E.LefTType='Company' And E.RightType='Category' And E.IsRemoved=0 And E.TYpe='Business'
+Where E.LeftType='Company' And E.RightType='Category' And E.IsRemoved=0 And E.Type='Business'
 And C.IsRemoved=0 And C.Id = E.RightId And
 E.LeftId=@companyId
 ) F
@@ -224,7 +224,7 @@ ON F.Id = E.RightId
                 LEFT JOIN Company C
                 ON E.LeftType='Company' AND E.LeftId=C.Id
                 Where Type='Business' AND LeftType='Company' AND RightType='Contact'
-                AND RightId=@contactId AND E.IsRemoved=0 ANd C.IsRemoved=0";
+                AND RightId=@contactId AND E.IsRemoved=0 AND C.IsRemoved=0";
 
 
             public const string CompanyFromIdsQuery = @"
@@ -555,7 +555,7 @@ R.LeftType='Company' And R.IsRemoved=0
                                     C.IsRemoved=0
                                     AND 
                                     d.SET::CategoryId.IndexOf(@categoryId) > -1 AND
-                                    Lefttype='Company' AND
+                                    LeftType='Company' AND
                                     Righttype='EmailAddress'
                                 ))
                 )
@@ -713,13 +713,13 @@ R.LeftType='Company' And R.IsRemoved=0
             public static readonly string UpdateDocumentIndexUpdateByCategoryIdQuery = @"
             ";
 
-            public static readonly string LoadAllNoteIdsRequrieReIndexByCompanyIdQuery = @"
+            public static readonly string LoadAllNoteIdsRequireReIndexByCompanyIdQuery = @"
                 SELECT N.Id FROM Note N, EntityRelation E
                     WHERE E.Type='Reference' AND E.LeftId = @companyId AND E.RightType = 'Note' AND E.IsRemoved = 0 AND
                           N.Id = E.Rightid AND N.IsRemoved = 0 AND N.RequireReIndex = 0
             ";
 
-            public static readonly string LoadAllPhoneIdsRequrieReIndexByCompanyIdQuery = @"
+            public static readonly string LoadAllPhoneIdsRequireReIndexByCompanyIdQuery = @"
                  SELECT P.Id FROM PropertyRelation PR, PhoneNumber P
                     WHERE PR.LeftId = @companyId AND PR.IsRemoved = 0  AND PR.LeftType='Company' 
                             AND PR.RightType='PhoneNumber' AND PR.Rightid = P.Id AND 
@@ -1222,7 +1222,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                                     C.IsRemoved=0
                                     AND 
                                     d.SET::CategoryId.IndexOf(@categoryId) > -1 AND
-                                    Lefttype='Contact' AND
+                                    LeftType='Contact' AND
                                     Righttype='EmailAddress'
                                 ))
 
@@ -1387,13 +1387,13 @@ R.LeftType='Contact' And R.IsRemoved=0
             public static readonly string UpdateDocumentIndexUpdateByCategoryIdQuery = @"
             ";
 
-            public static readonly string LoadAllNoteIdsRequrieReIndexByContactIdQuery = @"
+            public static readonly string LoadAllNoteIdsRequireReIndexByContactIdQuery = @"
                 SELECT N.Id FROM Note N, EntityRelation E
                     WHERE E.Type='Reference' AND E.LeftId = @contactId AND E.RightType = 'Note' AND E.IsRemoved = 0 AND
                           N.Id = E.Rightid AND N.IsRemoved = 0 AND N.RequireReIndex = 0
             ";
 
-            public static readonly string LoadAllPhoneIdsRequrieReIndexByContactIdQuery = @"
+            public static readonly string LoadAllPhoneIdsRequireReIndexByContactIdQuery = @"
                  SELECT P.Id FROM PropertyRelation PR, PhoneNumber P
                     WHERE PR.LeftId = @contactId AND PR.IsRemoved = 0  AND PR.LeftType='Contact' AND 
                             PR.RightType='PhoneNumber' AND PR.Rightid = P.Id AND P.IsRemoved = 0
@@ -1542,7 +1542,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                 Where Type='Link' And  LeftType='Contact' And RightType='Contact' And C.IsRemoved=0 And ER.IsRemoved=0
                 And C.OwnerId=@userId";
 
-            public const string LoadbyUserIdAndEntityId = "Select * From ContactSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
+            public const string LoadByUserIdAndEntityId = "Select * From ContactSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
             #endregion
         }
 
@@ -1553,7 +1553,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                 Select EntityId,ExcludeAdd,ExcludeUpdate,ExcludeDelete From ContactSyncOutlookExclusion where UserId=@userId And IsRemoved=0
                 ";
 
-            public const string LoadbyUserIdAndEntityId = "Select * From ContactSyncOutlookExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
+            public const string LoadByUserIdAndEntityId = "Select * From ContactSyncOutlookExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
             #endregion
         }
 
@@ -1572,7 +1572,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                 Where Type='Link' And  LeftType='Contact' And RightType='Contact' And C.IsRemoved=0 And ER.IsRemoved=0
                 And C.OwnerId=@userId";
 
-            public const string LoadbyUserIdAndEntityId = "Select * From ClipadContactSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
+            public const string LoadByUserIdAndEntityId = "Select * From ClipadContactSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
             #endregion
         }
 
@@ -1583,7 +1583,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                 Select EntityId,ExcludeAdd,ExcludeUpdate,ExcludeDelete From ClipadContactSyncClipadExclusion where UserId=@userId And IsRemoved=0
                 ";
 
-            public const string LoadbyUserIdAndEntityId = "Select * From ClipadContactSyncClipadExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
+            public const string LoadByUserIdAndEntityId = "Select * From ClipadContactSyncClipadExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
             #endregion
         }
 
@@ -1602,7 +1602,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                 Where Type='Link' And  LeftType='Project' And RightType='Project' And C.IsRemoved=0 And ER.IsRemoved=0
                 And C.OwnerId=@userId";
 
-            public const string LoadbyUserIdAndEntityId = "Select * From ClipadProjectSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
+            public const string LoadByUserIdAndEntityId = "Select * From ClipadProjectSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
             #endregion
         }
 
@@ -1612,7 +1612,7 @@ R.LeftType='Contact' And R.IsRemoved=0
             public const string LoadAllQuery = @"
                 Select EntityId,ExcludeAdd,ExcludeUpdate,ExcludeDelete From ClipadProjectSyncClipadExclusion where UserId=@userId And IsRemoved=0
                 ";
-            public const string LoadbyUserIdAndEntityId = "Select * From ClipadProjectSyncClipadExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
+            public const string LoadByUserIdAndEntityId = "Select * From ClipadProjectSyncClipadExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
             #endregion
         }
 
@@ -1631,7 +1631,7 @@ R.LeftType='Contact' And R.IsRemoved=0
                 Where Type='Link' And  LeftType='Project' And RightType='Project' And C.IsRemoved=0 And ER.IsRemoved=0
                 And C.OwnerId=@userId";
 
-            public const string LoadbyUserIdAndEntityId = "Select * From ProjectSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
+            public const string LoadByUserIdAndEntityId = "Select * From ProjectSyncExclusion where UserId=@userId and EntityId=@entityId And IsRemoved=0";
             #endregion
         }
 
@@ -1767,7 +1767,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                 ON P.TypeId = PC.Id
                 WHERE P.Id IN
                 (
-                    SELECT EntityId FROM SharedEntity WHERE UserID=@userId1 AND EntityType='Project' AND IsRemoved=0
+                    SELECT EntityId FROM SharedEntity WHERE UserId=@userId1 AND EntityType='Project' AND IsRemoved=0
                 )
                 AND P.IsRemoved = 0
                 ) TempProject
@@ -1791,7 +1791,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                 ON P.TypeId = PC.Id
                 WHERE P.Id IN
                 (
-                    SELECT EntityId FROM SharedEntity WHERE UserID=@userId1 AND EntityType='Project' AND IsRemoved=0
+                    SELECT EntityId FROM SharedEntity WHERE UserId=@userId1 AND EntityType='Project' AND IsRemoved=0
                 )
                 AND P.IsRemoved = 0 AND P.PercentComplete < 100
                 ) TempProject
@@ -1843,7 +1843,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                 UPDATE Project SET Revision = @revision, RequireReIndex = 0, IndexUpdateTime=@indexTime
                 WHERE Id = @Id";
 
-            public static readonly string UpdateIndexFieldToReady = @"
+            public static readonly string SetReIndexFlag = @"
                 UPDATE Project SET RequireReIndex = 1, Revision = @revision
                 WHERE Id = @Id";
 
@@ -1990,7 +1990,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                                     C.IsRemoved=0
                                     AND 
                                     d.SET::CategoryId.IndexOf(@categoryId) > -1 AND
-                                    Lefttype='Project' AND
+                                    LeftType='Project' AND
                                     Righttype='EmailAddress'
                                 ))
                 )
@@ -2124,14 +2124,14 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                         FROM EntityRelation E
                 JOIN SharedEntity SE ON E.Leftid = SE.Entityid AND SE.IsRemoved=0
                 JOIN Project J ON J.Id = SE.EntityId
-                WHERE J.AllowEditAll = 1 AND SE.EntityType = 'Project' AND SE.UserID=@userId2 AND 
-                    E.LeftType='Project' AND E.Type='Member' AND E.Isremoved=0 AND J.IsRemoved = 0
+                WHERE J.AllowEditAll = 1 AND SE.EntityType = 'Project' AND SE.UserId=@userId2 AND 
+                    E.LeftType='Project' AND E.Type='Member' AND E.IsRemoved=0 AND J.IsRemoved = 0
 
                 SELECT  Distinct E.LeftId ProjectId, E.RightType ParticipantType, E.RightId ParticipantId,
                         J.OwnerId OwnerId
                 FROM     EntityRelation E
                 JOIN Project J ON E.Leftid = J.Id
-                WHERE    E.LeftType='Project' AND E.Type='Member' AND E.Isremoved=0 AND 
+                WHERE    E.LeftType='Project' AND E.Type='Member' AND E.IsRemoved=0 AND 
                 (J.OwnerId = @userId1) AND J.IsRemoved = 0
                 UNION
                 select distinct ProjectId, ParticipantType, ParticipantId, OwnerId from #q                
@@ -2142,7 +2142,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
             public const string AllProjectParticipantsQuery = @"
                 SELECT  Distinct  A.LeftId ProjectId, A.RightType ParticipantType, A.RightId ParticipantId, (SELECT OwnerId FROM Project WHERE Id = A.LeftId) OwnerId
                 FROM     EntityRelation A
-                WHERE    A.LeftType='Project' AND A.LeftId = @projectId AND A.Type='Member' AND A.Isremoved=0                
+                WHERE    A.LeftType='Project' AND A.LeftId = @projectId AND A.Type='Member' AND A.IsRemoved=0                
             ";
 
             // Relation Contact and Company with Project
@@ -2209,7 +2209,7 @@ LEFT JOIN UserLicense UL
 ON U.Id = UL.Id
 LEFT JOIN LanguageLocale LL
 ON LL.LanguageId = UL.LanguageId AND LL.IsDefault = 1
-Where E.Email=@email ANd E.RightId = '00000000-0000-0000-0000-000000000000' And E.IsRemoved = 0
+Where E.Email=@email And E.RightId = '00000000-0000-0000-0000-000000000000' And E.IsRemoved = 0
 group by U.Id";
 
             public static readonly string LoadAllUserShortIncludeDisabledQuery = @"Select U.Id, MAX(U.UserName) UserName,MAX(U.IsDisabled) IsDisabled,MAX(U.LastLogin) LastLogin,MAX(U.RegisterTime) RegisterTime,
@@ -2387,7 +2387,7 @@ SELECT Id, Id EntityId, UserId, UserId SharedWith, Id CategoryId FROM Category W
 AND SET::CategoryId.IndexOf(CONVERT(NVARCHAR(100),Id)) > -1)
 DROP TABLE #Category";
 
-            public static readonly string LoadAlContactsShareToOtherUsers = @"SELECT Distinct NEWID() Id, EntityId, UserId, SharedWith,  SET::CategoryId CategoryId INTO #Shared
+            public static readonly string LoadAllContactsShareToOtherUsers = @"SELECT Distinct NEWID() Id, EntityId, UserId, SharedWith,  SET::CategoryId CategoryId INTO #Shared
                 FROM SharedEntity 
                 WHERE UserId=@userId AND EntityType='Category' And IsRemoved=0
 

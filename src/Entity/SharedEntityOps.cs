@@ -28,7 +28,7 @@ namespace PELDEBEX.ServerCluster.Entity {
       return SharedEntity.LoadAll(access, Queries.SharedEntity.LoadAllCategoriesShareToOtherUsers, new Parameters { { "@UserId", userId } }, Constants.Timeout120);
     }
     public static IList<SharedEntity> LoadAllContactsShareToOtherUsers(Access access, Guid userId) {
-      return SharedEntity.LoadAll(access, Queries.SharedEntity.LoadAlContactsShareToOtherUsers, new Parameters { { "@UserId", userId } }, Constants.Timeout120);
+      return SharedEntity.LoadAll(access, Queries.SharedEntity.LoadAllContactsShareToOtherUsers, new Parameters { { "@UserId", userId } }, Constants.Timeout120);
     }
     public static IList<SharedEntity> LoadAllCompaniesShareToOtherUsers(Access access, Guid userId) {
       return SharedEntity.LoadAll(access, Queries.SharedEntity.LoadAllCompaniesShareToOtherUsers, new Parameters { { "@UserId", userId } }, Constants.Timeout120);
