@@ -48,69 +48,69 @@ namespace PELDEBEX.ServerCluster.Tests
         }
 
         [Fact]
-        public void X1_Contact_WithSharedAndLinkedContacts()
+        public void ContactExclusionsWithSharedAndLinkedContacts()
         {
             Guid[] extra = SharedAndLinked(EntityType.Contact, () => ContactBase.Insert(access, new Contact { FirstName = "Linked", OwnerId = userId }));
             AddUpdateLoad<ObjectSyncExclusion>(ContactSyncExclusionOps.AddContactSyncExclusions, ContactSyncExclusionOps.LoadAll, extra);
         }
 
         [Fact]
-        public void X2_ContactOutlook()
+        public void ContactOutlookExclusions()
         {
             AddUpdateLoad<OutlookSyncExclusion>(ContactSyncOutlookExclusionOps.AddContactSyncExclusions, ContactSyncOutlookExclusionOps.LoadAll);
         }
 
         [Fact]
-        public void X3_Category()
+        public void CategoryExclusions()
         {
             AddUpdateLoad<ObjectSyncExclusion>(CategorySyncExclusionOps.AddCategorySyncExclusions, CategorySyncExclusionOps.LoadAll);
         }
 
         [Fact]
-        public void X4_CategoryOutlook()
+        public void CategoryOutlookExclusions()
         {
             AddUpdateLoad<OutlookSyncExclusion>(CategorySyncOutlookExclusionOps.AddCategorySyncExclusions, CategorySyncOutlookExclusionOps.LoadAll);
         }
 
         [Fact]
-        public void X5_ClipadContact()
+        public void ClipadContactExclusions()
         {
             AddUpdateLoad<ObjectSyncExclusion>(ClipadContactSyncExclusionOps.AddClipadContactSyncExclusions, ClipadContactSyncExclusionOps.LoadAll);
         }
 
         [Fact]
-        public void X6_ClipadContactClipad()
+        public void ClipadContactClipadExclusions()
         {
             AddUpdateLoad<ClipadSyncExclusion>(ClipadContactSyncClipadExclusionOps.AddClipadContactSyncExclusions, ClipadContactSyncClipadExclusionOps.LoadAll);
         }
 
         [Fact]
-        public void X7_ClipadProject()
+        public void ClipadProjectExclusions()
         {
             AddUpdateLoad<ObjectSyncExclusion>(ClipadProjectSyncExclusionOps.AddClipadProjectSyncExclusions, ClipadProjectSyncExclusionOps.LoadAll);
         }
 
         [Fact]
-        public void X8_ClipadProjectClipad()
+        public void ClipadProjectClipadExclusions()
         {
             AddUpdateLoad<ClipadSyncExclusion>(ClipadProjectSyncClipadExclusionOps.AddClipadProjectSyncExclusions, ClipadProjectSyncClipadExclusionOps.LoadAll);
         }
 
         [Fact]
-        public void X9_Project_WithSharedAndLinkedProjects()
+        public void ProjectExclusionsWithSharedAndLinkedProjects()
         {
             Guid[] extra = SharedAndLinked(EntityType.Project, () => ProjectBase.Insert(access, new Project { Name = "Linked", OwnerId = userId }));
             AddUpdateLoad<ObjectSyncExclusion>(ProjectSyncExclusionOps.AddProjectSyncExclusions, ProjectSyncExclusionOps.LoadAll, extra);
         }
 
         [Fact]
-        public void X10_GoogleContact()
+        public void GoogleContactExclusions()
         {
             AddUpdateLoad<ObjectSyncExclusion>(GoogleContactSyncExclusionOps.AddGoogleContactSyncExclusions, GoogleContactSyncExclusionOps.LoadAll);
         }
 
         [Fact]
-        public void X11_GoogleContactGoogle()
+        public void GoogleContactGoogleExclusions()
         {
             AddUpdateLoad<GoogleSyncExclusion>(GoogleContactSyncGoogleExclusionOps.AddGoogleContactSyncExclusions, GoogleContactSyncGoogleExclusionOps.LoadAll);
         }
