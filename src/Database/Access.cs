@@ -53,7 +53,7 @@ namespace PELDEBEX.ServerCluster.Database
 
         public Connection Connection { get; }
 
-        public int ExecuteCommand(string sql, Parameters parameters, int timeout = 30)
+        public int ExecuteCommand(string sql, Parameters parameters, int timeout = Constants.Timeout30)
         {
             using (DbCommand command = CreateCommand(sql, parameters, timeout))
                 return command.ExecuteNonQuery();
@@ -62,7 +62,7 @@ namespace PELDEBEX.ServerCluster.Database
         /// <summary>
         /// Runs a query and leaves its reader in Connection.ADOReader.
         /// </summary>
-        public void Query(string sql, Parameters parameters, int timeout = 30)
+        public void Query(string sql, Parameters parameters, int timeout = Constants.Timeout30)
         {
             Connection.ADOReader?.Dispose();
             DbCommand command = CreateCommand(sql, parameters, timeout);

@@ -13,18 +13,18 @@ namespace PELDEBEX.ServerCluster.Database
     /// </summary>
     public static class EntityDao
     {
-        public static T Load<T>(Access access, string sql, Parameters parameters, int timeout = 30)
+        public static T Load<T>(Access access, string sql, Parameters parameters, int timeout = Constants.Timeout30)
         {
             IList<T> list = LoadAll<T>(access, 1, sql, parameters, timeout);
             return list.Count > 0 ? list[0] : default(T);
         }
 
-        public static IList<T> LoadAll<T>(Access access, string sql, Parameters parameters, int timeout = 30)
+        public static IList<T> LoadAll<T>(Access access, string sql, Parameters parameters, int timeout = Constants.Timeout30)
         {
             return LoadAll<T>(access, 0, sql, parameters, timeout);
         }
 
-        public static IList<T> LoadAll<T>(Access access, int maxNumber, string sql, Parameters parameters, int timeout = 30)
+        public static IList<T> LoadAll<T>(Access access, int maxNumber, string sql, Parameters parameters, int timeout = Constants.Timeout30)
         {
             List<T> list = new List<T>();
             using (DbCommand command = access.CreateCommand(SelectText<T>(sql), parameters, timeout))
@@ -140,12 +140,12 @@ namespace PELDEBEX.ServerCluster.Database
             return EntityDao.Load<T>(access, sql, parameters);
         }
 
-        public static IList<T> LoadAll(Access access, int timeout = 30)
+        public static IList<T> LoadAll(Access access, int timeout = Constants.Timeout30)
         {
             return EntityDao.LoadAll<T>(access, $"SELECT * FROM {Table}", null, timeout);
         }
 
-        public static IList<T> LoadAll(Access access, string sql, Parameters parameters, int timeout = 30)
+        public static IList<T> LoadAll(Access access, string sql, Parameters parameters, int timeout = Constants.Timeout30)
         {
             return EntityDao.LoadAll<T>(access, sql, parameters, timeout);
         }

@@ -37,7 +37,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters pa = new Parameters();
             pa.Add("UserId", userId);
             string sql = $@"SELECT * FROM {nameof(ClipadContactHeader)} WHERE {nameof(ClipadContactHeader.UserId)} = :UserId";
-            var list = EntityDao.LoadAll<ClipadContactHeaderLong>(access, sql, pa, 120);
+            var list = EntityDao.LoadAll<ClipadContactHeaderLong>(access, sql, pa, Constants.Timeout120);
 
             foreach (var header in list)
                 header.UserId = userId;
@@ -67,7 +67,7 @@ namespace PELDEBEX.ServerCluster.Entity
             pa.Add("Id", contactHeader.Id);
             pa.Add("ClipadId", contactHeader.ClipadId);
 
-            var list = EntityDao<ClipadContactHeader>.LoadAll(access, where, pa, 120);
+            var list = EntityDao<ClipadContactHeader>.LoadAll(access, where, pa, Constants.Timeout120);
             foreach (var header in list)
                 EntityDao<ClipadContactHeader>.Delete(access, header);
         }
@@ -81,7 +81,7 @@ namespace PELDEBEX.ServerCluster.Entity
 
             string where = @" WHERE Id = :Id";
 
-            var list = EntityDao<ClipadContactHeader>.LoadAll(access, where, pa, 120);
+            var list = EntityDao<ClipadContactHeader>.LoadAll(access, where, pa, Constants.Timeout120);
             foreach (var header in list)
                 EntityDao<ClipadContactHeader>.Delete(access, header);
         }
@@ -95,7 +95,7 @@ namespace PELDEBEX.ServerCluster.Entity
 
             string where = @" WHERE UserId = :UserId";
 
-            var list = EntityDao<ClipadContactHeader>.LoadAll(access, where, pa, 120);
+            var list = EntityDao<ClipadContactHeader>.LoadAll(access, where, pa, Constants.Timeout120);
             foreach (var header in list)
             {
                 header.LastSync = SqlDateTime.MinValue.Value;

@@ -16,7 +16,7 @@ namespace PELDEBEX.ServerCluster.Entity
             param.Add("UserId", userId);
 
             string query = Queries.ClipadContactSyncClipadExclusions.LoadAllQuery;
-            return EntityDao.LoadAll<ClipadSyncExclusion>(access, query, param, 120);
+            return EntityDao.LoadAll<ClipadSyncExclusion>(access, query, param, Constants.Timeout120);
         }
 
         public static void AddClipadContactSyncExclusions(

@@ -16,7 +16,7 @@ namespace PELDEBEX.ServerCluster.Entity
             param.Add("UserId", userId);
 
             string query = Queries.ClipadContactSyncExclusions.LoadAllQuery;
-            return EntityDao.LoadAll<ObjectSyncExclusion>(access, query, param, 120);
+            return EntityDao.LoadAll<ObjectSyncExclusion>(access, query, param, Constants.Timeout120);
         }
 
         public static void AddClipadContactSyncExclusions(

@@ -39,10 +39,10 @@ namespace PELDEBEX.ServerCluster.Entity
             var param = new Parameters();
             param.Add("UserId", userId);
 
-            var contactList = EntityDao.LoadAll<ContactOwner>(access, sql, param, 120);
+            var contactList = EntityDao.LoadAll<ContactOwner>(access, sql, param, Constants.Timeout120);
 
             sql = @"SELECT EntityId, Value, ValueCategory, ValueAdditionalCategory, IsPreferred FROM EmailAddressProperty WHERE UserId = :UserId";
-            var emailList = EntityDao.LoadAll<EmailAddressProperty>(access, sql, param, 120);
+            var emailList = EntityDao.LoadAll<EmailAddressProperty>(access, sql, param, Constants.Timeout120);
 
             IDictionary<Guid, IList<EmailAddress>> emailsDict = new Dictionary<Guid, IList<EmailAddress>>();
             foreach (var email in emailList)
@@ -139,7 +139,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters param = new Parameters();
             param.Add("ContactId", contactId);
 
-            return EntityDao.LoadAll<Guid>(access, query, param, 120);
+            return EntityDao.LoadAll<Guid>(access, query, param, Constants.Timeout120);
         }
 
         public static IList<Guid> LoadAllRequiredIndexContactIds(
@@ -153,7 +153,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 Parameters param = new Parameters();
                 param.Add("DbMode", indexUpdate.ToString());
 
-                return EntityDao.LoadAll<Guid>(access, query, param, 120);
+                return EntityDao.LoadAll<Guid>(access, query, param, Constants.Timeout120);
             }
         }
 
@@ -192,7 +192,7 @@ namespace PELDEBEX.ServerCluster.Entity
 
             Parameters param = new Parameters();
             param.Add("UserId", owner.Id);
-            return EntityDao.LoadAll<ContactModificationDate>(access, maxNumber, query, param, 120).Select(cmd => cmd.ContactId).ToArray();
+            return EntityDao.LoadAll<ContactModificationDate>(access, maxNumber, query, param, Constants.Timeout120).Select(cmd => cmd.ContactId).ToArray();
         }
 
         public static Guid Insert(Access access, Contact contact)

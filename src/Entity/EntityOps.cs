@@ -29,7 +29,7 @@ namespace PELDEBEX.ServerCluster.Entity
             parameters.Add("entityId", entity.Id);
             parameters.Add("entityType", entity.EntityType.ToString());
 
-            return EntityDao.Load<Int32>(access, query, parameters, 30) != 0;
+            return EntityDao.Load<Int32>(access, query, parameters, Constants.Timeout30) != 0;
         }
 
         public static bool InUserContactList(Access access, Guid userId, Object.Entity entity)
@@ -40,7 +40,7 @@ namespace PELDEBEX.ServerCluster.Entity
             parameters.Add("userId", userId);
             parameters.Add("entityId", entity.Id);
 
-            return EntityDao.Load<Int32>(access, query, parameters, 30) != 0;
+            return EntityDao.Load<Int32>(access, query, parameters, Constants.Timeout30) != 0;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace PELDEBEX.ServerCluster.Entity
             var parameters = new Parameters();
             parameters.Add("@userId", userId);
 
-            return EntityDao.LoadAll<Common.ObjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadAllQuery, parameters, 120);
+            return EntityDao.LoadAll<Common.ObjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadAllQuery, parameters, Constants.Timeout120);
         }
 
         public static void AddProjectSyncExclusions(Access access, Guid userId, IList<Common.ObjectSyncExclusion> exclusions)
@@ -22,7 +22,7 @@ namespace PELDEBEX.ServerCluster.Entity
                 var parameters = new Parameters();
                 parameters.Add("@userId", userId);
                 parameters.Add("@EntityId", exclusion.EntityId);
-                var existingExclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadByUserIdAndEntityId, parameters, 30);
+                var existingExclusion = EntityDao.Load<ProjectSyncExclusion>(access, Queries.ProjectSyncExclusions.LoadByUserIdAndEntityId, parameters, Constants.Timeout30);
 
                 if (existingExclusion != null)
                 {
