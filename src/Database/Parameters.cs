@@ -16,11 +16,6 @@ namespace PELDEBEX.ServerCluster.Database
             values[name.TrimStart('@', ':')] = value;
         }
 
-        public void Clear()
-        {
-            values.Clear();
-        }
-
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator()
         {
             return values.GetEnumerator();

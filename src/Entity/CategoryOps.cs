@@ -74,8 +74,7 @@ namespace PELDEBEX.ServerCluster.Entity
             string query = Queries.Category.LoadAllCategoriesByUserId;
             Parameters p = new Parameters();
             p.Add("@OwnerId", userId);
-            IList<Category> categories = EntityDao<Category>.LoadAll(access, query, p);
-            return categories;
+            return EntityDao<Category>.LoadAll(access, query, p);
         }
 
         public static IList<Category> LoadSharedCategoriesByUserId(Access access, Guid userId)
@@ -83,8 +82,7 @@ namespace PELDEBEX.ServerCluster.Entity
             string query = Queries.Category.LoadSharedCategoriesByUserId;
             Parameters p = new Parameters();
             p.Add("@OwnerId", userId);
-            IList<Category> categories = EntityDao<Category>.LoadAll(access, query, p);
-			return categories;
+            return EntityDao<Category>.LoadAll(access, query, p);
         }
 
         /// <summary>
@@ -99,15 +97,13 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters p = new Parameters();
             p.Add("@EntityType", business.EntityType.ToString());
             p.Add("@companyId", business.Id);
-            IList<Category> categories = EntityDao<Category>.LoadAll(access, query, p);
-            return categories;
+            return EntityDao<Category>.LoadAll(access, query, p);
         }
 
         public static IList<Category> ListAllCategories(Access access)
         {
             string query = Queries.Category.ListAllCategoriesQuery;
-            IList<Category> categories = EntityDao<Category>.LoadAll(access, query, null);
-			return categories;
+            return EntityDao<Category>.LoadAll(access, query, null);
         }
 
         /// <summary>
@@ -127,8 +123,7 @@ namespace PELDEBEX.ServerCluster.Entity
 			string query = Queries.Category.ListAllRequiredIndexCategoriesQuery;
 			Parameters p = new Parameters();
 			p.Add("@IndexUpdate", indexUpdate.ToString());
-			IList<Category> categories = EntityDao<Category>.LoadAll(access, query, p);
-			return categories;
+			return EntityDao<Category>.LoadAll(access, query, p);
 		}
 
         public static IList<Guid> LoadAllRequiredDeletedCategories(Access access)
@@ -136,8 +131,7 @@ namespace PELDEBEX.ServerCluster.Entity
             string query = Queries.Category.ListAllRequiredDeletedCategoriesQuery;
             Parameters p = new Parameters();
             p.Add("@IndexUpdate", DBIndexUpdateMethod.IndexDelete.ToString());
-            IList<Guid> ids = EntityDao.LoadAll<Guid>(access, 100, query, p);
-            return ids;
+            return EntityDao.LoadAll<Guid>(access, 100, query, p);
         }
         #endregion
 
@@ -155,7 +149,7 @@ namespace PELDEBEX.ServerCluster.Entity
 
 			if (!access.ReplicationMode)
 			{
-                Guid userId = ContextHeader.GetHeader<System.Guid>(RequestContext.UserId);
+                Guid userId = ContextHeader.GetHeader<Guid>(RequestContext.UserId);
                 category.ModifiedOn = category.CreatedOn = DateTime.UtcNow;
                 category.ModifiedBy = category.CreatedBy = userId;
 
@@ -183,7 +177,7 @@ namespace PELDEBEX.ServerCluster.Entity
 
 				if (!access.ReplicationMode)
 				{
-					Guid userId = ContextHeader.GetHeader<System.Guid>(RequestContext.UserId);
+					Guid userId = ContextHeader.GetHeader<Guid>(RequestContext.UserId);
 					currentCategory.ModifiedBy = userId;
 					currentCategory.ModifiedOn = DateTime.UtcNow;
 					// - Update the currentCategory with the path to child

@@ -12,8 +12,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters parameters = new Parameters();
             parameters.Add("@User_Id", userId);
 
-            IList<ObjectSyncExclusion> exclusions = EntityDao.LoadAll<ObjectSyncExclusion>(access, Queries.CategorySyncExclusions.LoadAllQuery, parameters);
-            return exclusions;
+            return EntityDao.LoadAll<ObjectSyncExclusion>(access, Queries.CategorySyncExclusions.LoadAllQuery, parameters);
         }
 
         public static void AddCategorySyncExclusions(Access access, Guid userId, IList<ObjectSyncExclusion> exclusions)

@@ -12,8 +12,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters parameters = new Parameters();
             parameters.Add("@User_Id", userId);
 
-            IList<OutlookSyncExclusion> exclusions = EntityDao.LoadAll<OutlookSyncExclusion>(access, Queries.CategorySyncOutlookExclusions.LoadAllQuery, parameters);
-            return exclusions;
+            return EntityDao.LoadAll<OutlookSyncExclusion>(access, Queries.CategorySyncOutlookExclusions.LoadAllQuery, parameters);
         }
 
         public static void AddCategorySyncExclusions(Access access, Guid userId, IList<OutlookSyncExclusion> exclusions)

@@ -13,8 +13,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters parameters = new Parameters();
             parameters.Add("@User_Id", userId);
 
-            IList<InfoFloHeader> headers = EntityDao.LoadAll<InfoFloHeader>(access, commandText, parameters);
-            return headers;
+            return EntityDao.LoadAll<InfoFloHeader>(access, commandText, parameters);
         }
     }
 }

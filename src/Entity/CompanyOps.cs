@@ -17,8 +17,7 @@ namespace PELDEBEX.ServerCluster.Entity
         {
             Parameters p = new Parameters();
             p.Add("@companyId", companyId);
-            CompanyOwner company = EntityDao.Load<CompanyOwner>(access, Queries.Company.CompanyFromCompanyIdQuery, p);
-            return company;
+            return EntityDao.Load<CompanyOwner>(access, Queries.Company.CompanyFromCompanyIdQuery, p);
         }
 
         /// <summary>
@@ -29,9 +28,7 @@ namespace PELDEBEX.ServerCluster.Entity
         /// <returns></returns>
         public static IList<CompanyOwner> CompanyFromIds(Access access, IList<Guid> ids)
         {
-            IList<CompanyOwner> companies =
-                EntityDao.LoadAllByIds<CompanyOwner>(access, Queries.Company.CompanyFromIdsQuery, ids);
-            return companies;
+            return EntityDao.LoadAllByIds<CompanyOwner>(access, Queries.Company.CompanyFromIdsQuery, ids);
         }
 
         public static IList<CompanyOwner> LoadAllCompaniesByUserId(Access access, Guid userId)
@@ -73,8 +70,7 @@ namespace PELDEBEX.ServerCluster.Entity
             string query = Queries.Company.GetSystemCompanyId;
             Parameters p = new Parameters();
             p.Add("@contactId", companyId);
-            Guid systemCompanyId = EntityDao.Load<Guid>(access, query, p);
-            return systemCompanyId;
+            return EntityDao.Load<Guid>(access, query, p);
         }
 
 		public static void SetDisable(Access access, Guid companyId, bool ifDisable)
@@ -92,8 +88,7 @@ namespace PELDEBEX.ServerCluster.Entity
             string query = Queries.Company.GetOwnerUserIdQuery;
             Parameters p = new Parameters();
             p.Add("@companyId", companyId);
-            Guid userId = EntityDao.Load<Guid>(access, query, p);
-            return userId;
+            return EntityDao.Load<Guid>(access, query, p);
 
         }
 
@@ -108,8 +103,7 @@ namespace PELDEBEX.ServerCluster.Entity
             string query = Queries.Company.GetRelatedUserIdQuery;
             Parameters p = new Parameters();
             p.Add("@companyId", companyId);
-            IList<Guid> ids = EntityDao.LoadAll<Guid>(access, query, p);
-            return ids;
+            return EntityDao.LoadAll<Guid>(access, query, p);
         }
 
         #endregion  // Load Methods
@@ -130,8 +124,7 @@ namespace PELDEBEX.ServerCluster.Entity
 			string query = Queries.Company.ListAllRequiredIndexCompanyIdsQuery;
             Parameters p = new Parameters();
 			p.Add("@IndexUpdate", indexUpdate.ToString());
-            IList<Guid> ids = EntityDao.LoadAll<Guid>(access, query, p);
-			return ids;
+            return EntityDao.LoadAll<Guid>(access, query, p);
 		}
 
         public static void UpdateIndexField(Access access, Guid id)
@@ -180,7 +173,7 @@ namespace PELDEBEX.ServerCluster.Entity
 		{
 			if (!access.ReplicationMode)
 			{
-                Guid userId = ContextHeader.GetHeader<System.Guid>(RequestContext.UserId);
+                Guid userId = ContextHeader.GetHeader<Guid>(RequestContext.UserId);
                 company.ModifiedOn = company.CreatedOn = DateTime.UtcNow;
                 company.ModifiedBy = company.CreatedBy = company.OwnerId = userId;
             }
@@ -192,7 +185,7 @@ namespace PELDEBEX.ServerCluster.Entity
 		{
 			if(!access.ReplicationMode)
 			{
-                Guid userId = ContextHeader.GetHeader<System.Guid>(RequestContext.UserId);
+                Guid userId = ContextHeader.GetHeader<Guid>(RequestContext.UserId);
                 company.ModifiedBy = userId;
 			}
             company.ModifiedOn = DateTime.UtcNow;
@@ -206,8 +199,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters parameters = new Parameters();
             parameters.Add("@contactId", contactId);
             const string query = Queries.Company.CompanyNameFromContactIdQuery;
-            string name = EntityDao.Load<string>(access, query, parameters);
-            return name;
+            return EntityDao.Load<string>(access, query, parameters);
         }
         public static Guid LoadFirstCreatedCompanyId(Access access, IList<Guid> companyIds)
         {
@@ -250,8 +242,7 @@ namespace PELDEBEX.ServerCluster.Entity
             p.Add("@OwnerId", userId);
             p.Add("@CompanyName", name);
             string query = Queries.Company.LoadCompanyQuery;
-            IList<Guid> companyIds = EntityDao.LoadAll<Guid>(access, query, p);
-            return companyIds;
+            return EntityDao.LoadAll<Guid>(access, query, p);
         }
 
         public static IList<Guid> LoadAllRelatedCompanyIds(Access access, Guid userId, Guid contactId)
@@ -260,8 +251,7 @@ namespace PELDEBEX.ServerCluster.Entity
             p.Add("@userId", userId);
             p.Add("@contactId", contactId);
             const string query = Queries.Company.LoadAllRelatedCompanies;
-            IList<Guid> companyIds = EntityDao.LoadAll<Guid>(access, query, p);
-            return companyIds;
+            return EntityDao.LoadAll<Guid>(access, query, p);
         }
     }
 }

@@ -12,8 +12,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters parameters = new Parameters();
             parameters.Add("@userId", userId);
 
-            IList<ObjectSyncExclusion> exclusions = EntityDao.LoadAll<ObjectSyncExclusion>(access, Queries.ContactSyncExclusions.LoadAllQuery, parameters);
-            return exclusions;
+            return EntityDao.LoadAll<ObjectSyncExclusion>(access, Queries.ContactSyncExclusions.LoadAllQuery, parameters);
         }
 
         public static void AddContactSyncExclusions(Access access, Guid userId, IList<ObjectSyncExclusion> exclusions)

@@ -12,8 +12,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters parameters = new Parameters();
             parameters.Add("@userId", userId);
 
-            IList<OutlookSyncExclusion> exclusions = EntityDao.LoadAll<OutlookSyncExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadAllQuery, parameters);
-            return exclusions;
+            return EntityDao.LoadAll<OutlookSyncExclusion>(access, Queries.ContactSyncOutlookExclusions.LoadAllQuery, parameters);
         }
 
         public static void AddContactSyncExclusions(Access access, Guid userId, IList<OutlookSyncExclusion> exclusions)

@@ -25,7 +25,6 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters parameters = new Parameters();
             String query = Queries.EntityBase.IsSystemEntity;
 
-            parameters.Clear();
             parameters.Add("entityId", entity.Id);
             parameters.Add("entityType", entity.EntityType.ToString());
 

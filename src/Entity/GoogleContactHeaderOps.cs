@@ -66,8 +66,7 @@ namespace PELDEBEX.ServerCluster.Entity
             {
                 googleContactHeaderLong.UserId = userId;
                 IList<string> emailAddresses;
-                bool exists = emailAddressDictionary.TryGetValue(googleContactHeaderLong.Id, out emailAddresses);
-                if (!exists)
+                if (!emailAddressDictionary.TryGetValue(googleContactHeaderLong.Id, out emailAddresses))
                     emailAddresses = new List<string>();
                 googleContactHeaderLong.EmailAddresses = emailAddresses;
             }

@@ -11,9 +11,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters p = new Parameters();
             p.Add(ContactSyncExclusion.Fields.UserId, userId);
 
-            var exclusions = EntityDao.LoadAll<ObjectSyncExclusion>(access, ExclusionsQuery, p);
-
-            return exclusions;
+            return EntityDao.LoadAll<ObjectSyncExclusion>(access, ExclusionsQuery, p);
         }
 
         public static void AddGoogleContactSyncExclusions(Access access, Guid userId, System.Collections.Generic.IList<ObjectSyncExclusion> exclusions)

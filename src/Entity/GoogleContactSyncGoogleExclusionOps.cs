@@ -12,9 +12,7 @@ namespace PELDEBEX.ServerCluster.Entity
             Parameters p = new Parameters();
             p.Add(GoogleContactSyncGoogleExclusion.Fields.UserId, userId);
 
-            var exclusions = EntityDao.LoadAll<GoogleSyncExclusion>(access, ExclusionsQuery, p);
-
-            return exclusions;
+            return EntityDao.LoadAll<GoogleSyncExclusion>(access, ExclusionsQuery, p);
         }
 
         public static void AddGoogleContactSyncExclusions(Access access, Guid userId, System.Collections.Generic.IList<GoogleSyncExclusion> exclusions)

@@ -13,11 +13,9 @@ namespace PELDEBEX.ServerCluster.Entity
         /// <returns>Data list</returns>
         public static System.Collections.Generic.IList<ProjectAutoItem> LoadAll(Access access)
         {
-            var query = AutoItemQuery;
-            var autoItems = EntityDao.LoadAll<ProjectAutoItem>(access, query, null);
+            var autoItems = EntityDao.LoadAll<ProjectAutoItem>(access, AutoItemQuery, null);
 
-            query = AutoItemTypesQuery;
-            var autoItemTypes = EntityDao.LoadAll<ProjectAutoItemToType>(access, query, new Parameters());
+            var autoItemTypes = EntityDao.LoadAll<ProjectAutoItemToType>(access, AutoItemTypesQuery, new Parameters());
             var metaTypesLookup = autoItemTypes.ToLookup(q => q.AutoItemId);
 
             var categories = EntityDao<ProjectCategory>.LoadAll(access);

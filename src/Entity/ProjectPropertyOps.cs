@@ -10,9 +10,7 @@ namespace PELDEBEX.ServerCluster.Entity
             var queryString = Queries.ProjectProperty.IsProjectPropertyInUseQuery;
             var parameters = new Parameters();
             parameters.Add("@PropertyId", propertyId);
-            var count = EntityDao.Load<int>(access, queryString, parameters, Constants.Timeout30);
-
-            return (count > 0);
+            return EntityDao.Load<int>(access, queryString, parameters, Constants.Timeout30) > 0;
         }
     }
 }

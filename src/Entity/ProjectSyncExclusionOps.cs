@@ -30,9 +30,7 @@ namespace PELDEBEX.ServerCluster.Entity
                     existingExclusion.ExcludeAdd = exclusion.ExcludeAdd;
                     existingExclusion.ExcludeDelete = exclusion.ExcludeDelete;
                     existingExclusion.ExcludeUpdate = exclusion.ExcludeUpdate;
-                    ProjectSyncExclusion update = existingExclusion;
-
-                    EntityDao<ProjectSyncExclusion>.Update(access, update);
+                    EntityDao<ProjectSyncExclusion>.Update(access, existingExclusion);
                 }
                 else
                 {
@@ -42,10 +40,7 @@ namespace PELDEBEX.ServerCluster.Entity
                     insertExclusion.ExcludeAdd = exclusion.ExcludeAdd;
                     insertExclusion.ExcludeDelete = exclusion.ExcludeDelete;
                     insertExclusion.ExcludeUpdate = exclusion.ExcludeUpdate;
-                    existingExclusion = insertExclusion;
-                    ProjectSyncExclusion insert = existingExclusion;
-
-                    EntityDao<ProjectSyncExclusion>.Insert(access, insert);
+                    EntityDao<ProjectSyncExclusion>.Insert(access, insertExclusion);
                 }
             }
         }
