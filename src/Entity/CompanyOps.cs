@@ -65,11 +65,11 @@ namespace PELDEBEX.ServerCluster.Entity
         }
 
 
-        public static Guid GetSystemCompanyId(Access access, Guid companyId)
+        public static Guid GetSystemCompanyId(Access access, Guid contactId)
         {
             string query = Queries.Company.GetSystemCompanyId;
             Parameters p = new Parameters();
-            p.Add("@contactId", companyId);
+            p.Add("@contactId", contactId);
             return EntityDao.Load<Guid>(access, query, p);
         }
 

@@ -2138,7 +2138,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
                 DROP TABLE #Q
                 ";
 
-            // All Project Participants in the give Project
+            // All Project Participants in the given Project
             public const string AllProjectParticipantsQuery = @"
                 SELECT  Distinct  A.LeftId ProjectId, A.RightType ParticipantType, A.RightId ParticipantId, (SELECT OwnerId FROM Project WHERE Id = A.LeftId) OwnerId
                 FROM     EntityRelation A
@@ -2164,7 +2164,7 @@ And Type='Admin' And LeftType='User' And IsRemoved=0";
             ";
 
 
-            // Relation participant in system with comapny and Contact
+            // Relation participant in system with company and Contact
             public const string ProjectParticipantSystemQuery = @"
                 SELECT LinkER.RightType ParticipantType, LinkER.RightId ParticipantId, 
                         MemberER.RightType LinkType, MemberER.RightId LinkId, 
