@@ -5,7 +5,6 @@ using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.Utils.Common;
 
-// ReSharper disable once CheckNamespace
 namespace PELDEBEX.ServerCluster.Entity
 {
     public class CategoryOps
